@@ -73,7 +73,7 @@ public class BlockBody : BlockParent
         _HPText.text = GameMain.instance.GetCompanyStr(_CurrentHP, _CurrentHPIndex);
     }
 
-    public void HitCast(float damage, int damageindex)
+    public void HitCast(float damage, int damageindex = 0)
     {
         // A block already below 1 health is only marked dead; it gives no damage total, no gold
         // and no effects.

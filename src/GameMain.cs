@@ -25,7 +25,9 @@ public enum ResolvingPowerType//分辨率类型
     AndroidAllScreen,
     IpadMINI,
     Ipad,
-    Common
+    Common,
+    Normal,
+    AndroidPot2
 
 }
 

@@ -1,7 +1,5 @@
 using System;
 using GameBasic;
-using GameDataEditor;
-using GameUtils;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -220,7 +218,7 @@ public class UIEvaluatePanel : MonoBehaviour
         {
             m_ContentText.text = GameMain.instance.GetGameLanguageText("EvaluationTextN");
             m_ContinueBut_Text.text = GetSuggestText();
-            if (GameMain.instance._CurrentGameLanguage == GameLanguage.English || GameMain.instance._CurrentGameLanguage == GameLanguage.Hk)
+            if (GameMain.instance._CurrentGameLanguage == GameLanguage.En || GameMain.instance._CurrentGameLanguage == GameLanguage.Hk)
             {
                 ImageOffSet(0, 0, 0, 0);
             }
@@ -233,7 +231,7 @@ public class UIEvaluatePanel : MonoBehaviour
 
     private void SetImageOffSet()
     {
-        if(GameMain.instance._CurrentGameLanguage == GameLanguage.English || GameMain.instance._CurrentGameLanguage== GameLanguage.Hk)
+        if(GameMain.instance._CurrentGameLanguage == GameLanguage.En || GameMain.instance._CurrentGameLanguage== GameLanguage.Hk)
         {
             ImageOffSet(5, 0, 0, 0);
         }else

@@ -1,5 +1,4 @@
 using GameBasic;
-using GameDataEditor;
 using UnityEngine;
 using UnityEngine.UI;
 

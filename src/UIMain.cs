@@ -154,7 +154,7 @@ public class UIMain : MonoBehaviour {
     [Header("UITurntable")]
     public Button m_OpenTurntableButton;
     public Rigidbody2D m_OpenTurntableButtonRigd;
-    public UITurntable m_TurntablePanel;
+    public UIDashboard m_TurntablePanel;
     public GameObject m_OpenTurntableTimeBackGroup;
     public GameObject m_OpenTurntableLight;
     public Text m_OpenTurntableButton_Text;

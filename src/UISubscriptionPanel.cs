@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Numerics;
-using Unity.Collections;
 using System.Security.Cryptography;
 using System;
 using UnityEngine.Purchasing;

@@ -620,7 +620,7 @@ public class UserData
     {
         bool islanguage;
         // Compares the stored int against the GameLanguage value cast to int.
-        if (UserData.instance.currentGameLanguage == (int)GameLanguage.TraditionalChinese)
+        if (UserData.instance.currentGameLanguage == (int)GameLanguage.Hk)
             islanguage = true;
         else
             islanguage = false;
@@ -634,9 +634,9 @@ public class UserData
     public bool IsCurrencyFont()
     {
         // True for Chinese and English only. Every other language returns false.
-        if (UserData.instance.currentGameLanguage == (int)GameLanguage.Chinese)
+        if (UserData.instance.currentGameLanguage == (int)GameLanguage.Cn)
             return true;
-        else if (UserData.instance.currentGameLanguage == (int)GameLanguage.English)
+        else if (UserData.instance.currentGameLanguage == (int)GameLanguage.En)
             return true;
         else
             return false;

@@ -1,0 +1,5 @@
+/// <summary>Store products, by their index in Purchaser's payIDs.</summary>
+public static class BuyType
+{
+    public const int NoADS = 0;
+}
