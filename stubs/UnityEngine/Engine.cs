@@ -31,6 +31,8 @@ namespace UnityEngine
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_HookMethods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly HashSet<MonoBehaviour> s_Live = new HashSet<MonoBehaviour>();
+        // Behaviours waiting for Start, in the order they were first enabled.
+        static readonly List<MonoBehaviour> s_PendingStart = new List<MonoBehaviour>();
         static readonly List<GameObject> s_Roots = new List<GameObject>();
         static readonly List<Object> s_PendingDestroy = new List<Object>();
         static List<PendingInvoke> s_Invokes = new List<PendingInvoke>();
@@ -64,14 +66,17 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Advance();
-            foreach (MonoBehaviour b in s_Behaviours.ToArray())
+            // Behaviours enabled while Starts run get their Start in the same pass.
+            for (int i = 0; i < s_PendingStart.Count; i++)
             {
+                MonoBehaviour b = s_PendingStart[i];
                 if (!b.m_Started && s_Live.Contains(b))
                 {
                     b.m_Started = true;
                     Call(b.m_Hooks.Start);
                 }
             }
+            s_PendingStart.RemoveAll(b => b.m_Started || b.m_Destroyed);
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
             {
                 if (b.m_Started && s_Live.Contains(b))
@@ -204,6 +209,10 @@ namespace UnityEngine
                 if (live && !s_Live.Contains(b))
                 {
                     s_Live.Add(b);
+                    if (!b.m_Started && !s_PendingStart.Contains(b))
+                    {
+                        s_PendingStart.Add(b);
+                    }
                     Call(b.m_Hooks.OnEnable);
                 }
                 else if (!live && s_Live.Remove(b))
@@ -323,6 +332,8 @@ namespace UnityEngine
                     return value;
                 case Delegate _:
                     return Keep;
+                case AnimationCurve curve:
+                    return new AnimationCurve((Keyframe[])curve.keys.Clone());
                 case Array array:
                     Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
                     for (int i = 0; i < array.Length; i++)

@@ -113,9 +113,11 @@ namespace UnityEngine
             Engine.Refresh(this);
         }
 
-        public T AddComponent<T>() where T : Component
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type componentType)
         {
-            T component = (T)Engine.Attach(this, typeof(T));
+            Component component = Engine.Attach(this, componentType);
             Engine.Refresh(this);
             return component;
         }
