@@ -127,3 +127,27 @@ public class TimedActionTests
         Assert.Equal(2, runs);
     }
 }
+
+public class UserDataTests
+{
+    [Fact]
+    public void SavedPlayerIsReadBackAndABrokenFileGivesANewOne()
+    {
+        Application.persistentDataPath = PlayerProcess.NewSave();
+        GamePersist.Init();
+        GameResInfo.Init();
+        UserData player = UserData.CreateNewUser();
+        player.gold = 123f;
+        player.level = 7;
+        player.Save();
+
+        UserData back = UserData.Load();
+        Assert.Equal(123f, back.gold);
+        Assert.Equal(7, back.level);
+
+        System.IO.File.WriteAllText(UserData.GetSavePath(), "{ broken");
+        UserData fresh = UserData.Load();
+        Assert.Equal(0f, fresh.gold);
+        Assert.Equal(1, fresh.level);
+    }
+}

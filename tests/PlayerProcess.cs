@@ -1,0 +1,47 @@
+// Runs the built console player as its own process (the game keeps its singletons in statics),
+// on a save folder of the test's own, feeds it commands and returns what it printed.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public static class PlayerProcess
+{
+    public static string NewSave()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static string Run(string save, params string[] commands)
+    {
+        var start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "player.dll"));
+        start.ArgumentList.Add("--save");
+        start.ArgumentList.Add(save);
+        start.Environment["LANG"] = "en_US.UTF-8";
+        using (Process process = Process.Start(start))
+        {
+            var output = process.StandardOutput.ReadToEndAsync();
+            var errors = process.StandardError.ReadToEndAsync();
+            process.StandardInput.Write(string.Join("\n", commands) + "\n");
+            process.StandardInput.Close();
+            Assert.True(process.WaitForExit(300000), "the player did not end");
+            return output.Result + errors.Result;
+        }
+    }
+
+    // The screen line of the object at this path (path, then what it shows).
+    public static string Shown(string output, string path)
+    {
+        return output.Split('\n').LastOrDefault(l => l.StartsWith(path + " "));
+    }
+}
