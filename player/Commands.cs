@@ -26,7 +26,12 @@ public static class Commands
                     RunFrames(int.Parse(words[1]));
                     break;
                 case "click":
-                    Tap(rest, go => go.GetComponent<Button>()?.Click() ?? go.GetComponent<Toggle>()?.Click() ?? "", "button");
+                    Tap(rest, go =>
+                    {
+                        Button button = go.GetComponent<Button>();
+                        Toggle toggle = go.GetComponent<Toggle>();
+                        return button != null ? button.Click() : (toggle != null ? toggle.Click() : "");
+                    }, "button");
                     break;
                 case "toggle":
                     Tap(rest, go =>

@@ -1,0 +1,112 @@
+// Jobs 2 to 4 and offline earnings: balls and taps damage blocks, levels advance, gold is
+// collected, and time away is paid out, through the player.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class PlayTests
+{
+    const string Ball1 = "Canvas/UIMain/_BottomContent/BallPanel/Scroll View/Viewport/Content/UIBottomPanelItem(Clone)#1/m_ItemButton";
+    // The first level's boss block stands at the field's centre.
+    const string TapBoss = "touch 540 1080";
+
+    static float Number(string line) => float.Parse(Regex.Match(line, "\"([0-9.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
+
+    // What the N-th command printed (from 1).
+    static string Part(string output, int command) => ("\n" + output).Split("\n> ")[command];
+
+    static float HitPoints(string part) => part.Split('\n').Where(l => l.Contains("_HPText")).Sum(Number);
+
+    static JObject Save(string save) => JObject.Parse(File.ReadAllText(Path.Combine(save, "DefaultUser.json")));
+
+    [Fact]
+    public void TappingABlockTakesTheTapDamage()
+    {
+        string output = PlayerProcess.Run(PlayerProcess.NewSave(), "screen WorldRoot/BossBlock", TapBoss, "screen WorldRoot/BossBlock", "quit");
+
+        Assert.Equal(HitPoints(Part(output, 1)) - 1f, HitPoints(Part(output, 3)));
+    }
+
+    [Fact]
+    public void KilledBlocksAdvanceTheLevelAndCollectMovesTheGoldBelowLevel11()
+    {
+        string output = PlayerProcess.Run(PlayerProcess.NewSave(), TapBoss + " 3", "screen Canvas/UIMain",
+            "click Canvas/UIMain/_CollectButton", "wait 4", "screen Canvas/UIMain/_AssetsText", "screen Canvas/UIMain/_CollectButText", "quit");
+
+        Assert.Contains("GameAnalytics progression Complete Level_1 Prestige_0", output);
+        Assert.Contains("Canvas/UIMain/_LevelText \"2 Level\"", output);
+        float waiting = Number(PlayerProcess.Shown(output.Split("> click")[0], "Canvas/UIMain/_CollectButText").Replace("Collect\\n", ""));
+        Assert.True(waiting > 0f);
+        Assert.Equal(waiting, Number(PlayerProcess.Shown(output, "Canvas/UIMain/_AssetsText")));
+        Assert.Contains("Canvas/UIMain/_CollectButText \"Collect\\n0\"", output);
+    }
+
+    [Fact]
+    public void ABoughtBallDamagesBlocksWithNoTouch()
+    {
+        string output = PlayerProcess.Run(PlayerProcess.NewSave(), TapBoss + " 3", "click Canvas/UIMain/_CollectButton", "wait 4",
+            "click " + Ball1, "screen WorldRoot", "wait 60", "screen WorldRoot", "screen Canvas/UIMain", "quit");
+
+        Assert.Contains("WorldRoot/BallList/BallBody(Clone) <RocketBall_1>", Part(output, 5));
+        string after = Part(output, 8);
+        bool levelled = !after.Contains("\"2 Level\"");
+        Assert.True(levelled || HitPoints(Part(output, 7)) < HitPoints(Part(output, 5)));
+        Assert.DoesNotContain("_CollectButText \"Collect\\n0\"", after);
+    }
+
+    [Fact]
+    public void LevelsMultiplyHitPointsByOneAndAHalfAfterTheFirstBoss()
+    {
+        string save = PlayerProcess.NewSave();
+        PlayerProcess.Run(save, "quit");
+        float first = (float)Save(save)["currentSquareHP"];
+        PlayerProcess.Run(save, TapBoss + " 3", "quit");
+
+        JObject data = Save(save);
+        Assert.Equal(2, (int)data["level"]);
+        Assert.Equal(5, (int)data["m_BossLevel"]);
+        Assert.Equal(first * 1.5f, (float)data["currentSquareHP"], 3);
+    }
+
+    static void SetAway(string save, double hours, float autoAttack)
+    {
+        JObject data = Save(save);
+        data["version"] = DateTime.Now.AddHours(-hours).ToString(new CultureInfo("en-US"));
+        data["_TotalDamage"] = 50f;
+        data["AutoATKTime"] = autoAttack;
+        File.WriteAllText(Path.Combine(save, "DefaultUser.json"), data.ToString());
+    }
+
+    [Fact]
+    public void TimeAwayOpensTheCollectPanelAndRunsTimersDown()
+    {
+        string save = PlayerProcess.NewSave();
+        PlayerProcess.Run(save, "quit");
+        SetAway(save, 3, 20000f);
+
+        string output = PlayerProcess.Run(save, "wait 3", "screen Canvas/UIMain/_CollectMask", "screen Canvas/UIMain/_AssetsText",
+            "click Canvas/UIMain/_CollectMask/_CollectButton", "wait 4", "screen Canvas/UIMain/_AssetsText", "quit");
+
+        float earned = Number(PlayerProcess.Shown(output, "Canvas/UIMain/_CollectMask/_GoldText"));
+        Assert.True(earned > 0f);
+        Assert.Contains("Canvas/UIMain/_AssetsText \"0\"", Part(output, 3));
+        Assert.DoesNotContain("Canvas/UIMain/_AssetsText \"0\"", Part(output, 6));
+        Assert.InRange((float)Save(save)["AutoATKTime"], 9000f, 9300f);
+    }
+
+    [Fact]
+    public void TimeAwayCountsAtMostTwoDays()
+    {
+        string save = PlayerProcess.NewSave();
+        PlayerProcess.Run(save, "quit");
+        SetAway(save, 24 * 5, 500000f);
+
+        PlayerProcess.Run(save, "quit");
+
+        Assert.InRange((float)Save(save)["AutoATKTime"], 327100f, 327200f);
+    }
+}
