@@ -334,6 +334,7 @@ public static class Scene
         world._BigBallList = Child("_BigBallList", worldRoot.transform).gameObject;
         world.m_BossBlock = Block(Child("BossBlock", worldRoot.transform), 10);
         world.m_BossBlock.m_IsBoss = true;
+        world.m_BossBlock.gameObject.SetActive(false);
 
         GameObject reward = Child("RandomRewardBlock", worldRoot.transform, typeof(RandomRewardBlock)).gameObject;
         RandomRewardBlock rewardBlock = reward.GetComponent<RandomRewardBlock>();
