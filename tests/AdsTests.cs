@@ -91,4 +91,45 @@ public class AdsTests
         Assert.DoesNotContain("Canvas/UIMain/_AssetsText \"0\"", output);
         Assert.True((float)Save(save)["gold"] > 0f);
     }
+
+    static string SaveAt(int level, bool removeAds)
+    {
+        string save = PlayerProcess.NewSave();
+        PlayerProcess.Run(save, "quit");
+        JObject data = Save(save);
+        data["version"] = DateTime.Now.AddHours(-3).ToString(new CultureInfo("en-US"));
+        data["_TotalDamage"] = 50f;
+        data["currentCollect"] = 40f;
+        data["level"] = level;
+        data["removeADS"] = removeAds;
+        File.WriteAllText(Path.Combine(save, "DefaultUser.json"), data.ToString());
+        return save;
+    }
+
+    // With no ad ready, each caller's no-ad path still pays: the main collect button's fallback
+    // of NewShowVideoADS, and the offline panel's failure path of NewShowInteritals.
+    [Fact]
+    public void WithNoAdReadyTheFallbackPaysWithoutAnAd()
+    {
+        string save = SaveAt(11, false);
+        string output = PlayerProcess.Run(save, "wait 3", "click Canvas/UIMain/_CollectMask/_CollectButton", "wait 4",
+            "click Canvas/UIMain/_CollectButton", "wait 4", "quit");
+
+        Assert.DoesNotContain("Android <- showAds", output);
+        Assert.Contains("click_main_collectGold_collect : ADSType-NoAD", output);
+        Assert.Contains("click_offline_collect_12.27 : ADSType-NoAD", output);
+        Assert.Equal(0f, (float)Save(save)["currentCollect"]);
+    }
+
+    [Fact]
+    public void RemovedAdsSkipTheInterstitial()
+    {
+        string save = SaveAt(11, true);
+        string output = PlayerProcess.Run(save, "send UnityADSClass receivedAdMsg {\"msgType\":0,\"adType\":1,\"hasAd\":1}", "wait 3",
+            "click Canvas/UIMain/_CollectMask/_CollectButton", "wait 4", "quit");
+
+        Assert.DoesNotContain("Android <- showAds", output);
+        Assert.Contains("click_offline_collect_12.27 : ADSType-NoAD", output);
+        Assert.True((float)Save(save)["gold"] > 0f);
+    }
 }

@@ -69,6 +69,7 @@ public class MathfExpandTests
     }
 }
 
+[Collection("InProcess")]
 public class TimedActionTests
 {
     static void RunFrames(int frames, params TimedAction[] actions)
@@ -128,6 +129,7 @@ public class TimedActionTests
     }
 }
 
+[Collection("InProcess")]
 public class UserDataTests
 {
     [Fact]
