@@ -75,14 +75,7 @@ public class AdsTests
     [Fact]
     public void AnInterstitialsStatusMessageEndsInItsSuccess()
     {
-        string save = PlayerProcess.NewSave();
-        PlayerProcess.Run(save, "quit");
-        JObject data = Save(save);
-        data["version"] = DateTime.Now.AddHours(-3).ToString(new CultureInfo("en-US"));
-        data["_TotalDamage"] = 50f;
-        data["level"] = 11;
-        File.WriteAllText(Path.Combine(save, "DefaultUser.json"), data.ToString());
-
+        string save = SaveAt(11, false);
         string output = PlayerProcess.Run(save, "send UnityADSClass receivedAdMsg {\"msgType\":0,\"adType\":1,\"hasAd\":1}", "wait 3",
             "click Canvas/UIMain/_CollectMask/_CollectButton", "send UnityADSClass receivedAdMsg {\"msgType\":2,\"adType\":1,\"adPlayStatus\":0,\"adPlatform\":1}",
             "wait 4", "screen Canvas/UIMain/_AssetsText", "quit");
