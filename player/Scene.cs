@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using CommonWorkFlow;
 using TMPro;
 using UnityEngine;
@@ -47,6 +48,26 @@ public static class Scene
         { "UIAwardTip.awardTipAllText", 4 }, { "UIAwardTip.awarwSprite", 3 }, { "RandomBonus.bonusSprites", 3 },
         { "UIEvaluatePanel.m_StarsArray", 5 }, { "UISupplyTank.m_RewardItemsMask", 5 }, { "UISupplyTank.m_BackGroupMask", 5 },
         { "UIBottomPanelItem.m_StarList", 5 },
+    };
+
+    // Fields whose object the scene held inside another field's object (a key ending in "_" takes
+    // every field of that prefix). A button's label ("..._Text", "...ButText") sits in its button.
+    static readonly Dictionary<string, string> Within = new Dictionary<string, string>
+    {
+        { "UIMain.m_TimeScaleButton", "m_DeveloperModePanel" }, { "UIMain.m_AddGoldButton", "m_DeveloperModePanel" },
+        { "UIMain.m_AddLevelButton", "m_DeveloperModePanel" }, { "UIMain.m_TopGameGoldText", "m_TopGameGold" },
+        { "UIMain._GameGoldText", "_GameGoldPanel" }, { "UIMain.m_MultipleText", "m_MultiplePanel" }, { "UIMain.m_MultipleATK", "m_MultiplePanel" },
+        { "UIMain.m_OpenTurntableButton", "m_OpenTurntableButtonRigd" }, { "UIMain.m_OpenTurntableTimeBackGroup", "m_OpenTurntableButtonRigd" },
+        { "UIMain.m_OpenTurntableLight", "m_OpenTurntableButtonRigd" },
+        { "UICollectMaskPanel._WelcomeText", "m_GoldCollectPanel" }, { "UICollectMaskPanel._GoldText", "m_GoldCollectPanel" },
+        { "UICollectMaskPanel._CollectButton", "m_GoldCollectPanel" }, { "UICollectMaskPanel._DoubleGoldButton", "m_GoldCollectPanel" },
+        { "UICollectMaskPanel._DoubleButText", "_DoubleGoldButton" }, { "UICollectMaskPanel.m_D_", "m_DiamondsPanel" },
+        { "EUAgreement.m_ContinueBut", "m_MainPanel" }, { "EUAgreement.m_CloseBut", "m_MainPanel" },
+        { "EUAgreement.m_AgreeBut", "m_ContinuePanel" }, { "EUAgreement.m_ExitBut", "m_ContinuePanel" },
+        { "UIEvaluatePanel.m_S_", "m_SuggestPanel" }, { "UIEvaluatePanel.m_InputFieldPlaceholder", "m_SuggestPanel" },
+        { "UIEvaluatePanel.m_SendButton", "m_SuggestPanel" },
+        { "RandomBonus.m_Button", "m_Bonus" }, { "RandomBonus.m_Image", "m_Bonus" }, { "RandomBonus.fillImage", "m_Bonus" },
+        { "RandomBonus.m_TimeImage", "m_Time" }, { "RandomBonus.m_TimeText", "m_Time" },
     };
 
     static readonly Dictionary<Type, Component> Panels = new Dictionary<Type, Component>();
@@ -173,10 +194,32 @@ public static class Scene
                 {
                     // A component the object itself carries is the one the scene wired.
                     Component own = typeof(Component).IsAssignableFrom(field.FieldType) && !typeof(Transform).IsAssignableFrom(field.FieldType) ? owner.GetComponents<Component>().FirstOrDefault(field.FieldType.IsInstanceOfType) : null;
-                    field.SetValue(owner, own != null && own != owner ? own : Make(field.FieldType, field.Name, owner.transform));
+                    field.SetValue(owner, own != null && own != owner ? own : Make(field.FieldType, field.Name, Holder(owner, type, field.Name)));
                 }
             }
         }
+    }
+
+    // Where a field's object sits: inside the object of the field that holds it, else in the owner.
+    static Transform Holder(Component owner, Type type, string name)
+    {
+        string holder = Within.Where(w => (type.Name + "." + name).StartsWith(w.Key) && (w.Key.EndsWith("_") || w.Key == type.Name + "." + name)).Select(w => w.Value).FirstOrDefault();
+        string label = Regex.Replace(name, "_?Text$", "");
+        if (holder == null && label != name && label.Contains("But"))
+        {
+            holder = type.GetFields().Where(f => f.FieldType == typeof(Button) && f.Name.StartsWith(label, StringComparison.OrdinalIgnoreCase)).Select(f => f.Name).FirstOrDefault();
+        }
+        FieldInfo field = holder == null ? null : type.GetField(holder);
+        if (field == null)
+        {
+            return owner.transform;
+        }
+        if ((UnityEngine.Object)field.GetValue(owner) == null)
+        {
+            field.SetValue(owner, Make(field.FieldType, field.Name, Holder(owner, type, field.Name)));
+        }
+        object value = field.GetValue(owner);
+        return value is GameObject go ? go.transform : ((Component)value).transform;
     }
 
     static UnityEngine.Object Make(Type type, string name, Transform parent)

@@ -77,7 +77,7 @@ public class AdsTests
     {
         string save = SaveAt(11, false);
         string output = PlayerProcess.Run(save, "send UnityADSClass receivedAdMsg {\"msgType\":0,\"adType\":1,\"hasAd\":1}", "wait 3",
-            "click Canvas/UIMain/_CollectMask/_CollectButton", "send UnityADSClass receivedAdMsg {\"msgType\":2,\"adType\":1,\"adPlayStatus\":0,\"adPlatform\":1}",
+            "click Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_CollectButton", "send UnityADSClass receivedAdMsg {\"msgType\":2,\"adType\":1,\"adPlayStatus\":0,\"adPlatform\":1}",
             "wait 4", "screen Canvas/UIMain/_AssetsText", "quit");
 
         Assert.Contains("Android <- showAds {\"adType\":1,\"adPlace\":101}", output);
@@ -105,7 +105,7 @@ public class AdsTests
     public void WithNoAdReadyTheFallbackPaysWithoutAnAd()
     {
         string save = SaveAt(11, false);
-        string output = PlayerProcess.Run(save, "wait 3", "click Canvas/UIMain/_CollectMask/_CollectButton", "wait 4",
+        string output = PlayerProcess.Run(save, "wait 3", "click Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_CollectButton", "wait 4",
             "click Canvas/UIMain/_CollectButton", "wait 4", "quit");
 
         Assert.DoesNotContain("Android <- showAds", output);
@@ -119,7 +119,7 @@ public class AdsTests
     {
         string save = SaveAt(11, true);
         string output = PlayerProcess.Run(save, "send UnityADSClass receivedAdMsg {\"msgType\":0,\"adType\":1,\"hasAd\":1}", "wait 3",
-            "click Canvas/UIMain/_CollectMask/_CollectButton", "wait 4", "quit");
+            "click Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_CollectButton", "wait 4", "quit");
 
         Assert.DoesNotContain("Android <- showAds", output);
         Assert.Contains("click_offline_collect_12.27 : ADSType-NoAD", output);

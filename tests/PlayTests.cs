@@ -35,14 +35,14 @@ public class PlayTests
     public void KilledBlocksAdvanceTheLevelAndCollectMovesTheGoldBelowLevel11()
     {
         string output = PlayerProcess.Run(PlayerProcess.NewSave(), TapBoss + " 3", "screen Canvas/UIMain",
-            "click Canvas/UIMain/_CollectButton", "wait 4", "screen Canvas/UIMain/_AssetsText", "screen Canvas/UIMain/_CollectButText", "quit");
+            "click Canvas/UIMain/_CollectButton", "wait 4", "screen Canvas/UIMain/_AssetsText", "screen Canvas/UIMain/_CollectButton/_CollectButText", "quit");
 
         Assert.Contains("GameAnalytics progression Complete Level_1 Prestige_0", output);
         Assert.Contains("Canvas/UIMain/_LevelText \"2 Level\"", output);
-        float waiting = Number(PlayerProcess.Shown(output.Split("> click")[0], "Canvas/UIMain/_CollectButText").Replace("Collect\\n", ""));
+        float waiting = Number(PlayerProcess.Shown(output.Split("> click")[0], "Canvas/UIMain/_CollectButton/_CollectButText").Replace("Collect\\n", ""));
         Assert.True(waiting > 0f);
         Assert.Equal(waiting, Number(PlayerProcess.Shown(output, "Canvas/UIMain/_AssetsText")));
-        Assert.Contains("Canvas/UIMain/_CollectButText \"Collect\\n0\"", output);
+        Assert.Contains("Canvas/UIMain/_CollectButton/_CollectButText \"Collect\\n0\"", output);
     }
 
     [Fact]
@@ -89,9 +89,9 @@ public class PlayTests
         SetAway(save, 3, 20000f);
 
         string output = PlayerProcess.Run(save, "wait 3", "screen Canvas/UIMain/_CollectMask", "screen Canvas/UIMain/_AssetsText",
-            "click Canvas/UIMain/_CollectMask/_CollectButton", "wait 4", "screen Canvas/UIMain/_AssetsText", "quit");
+            "click Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_CollectButton", "wait 4", "screen Canvas/UIMain/_AssetsText", "quit");
 
-        float earned = Number(PlayerProcess.Shown(output, "Canvas/UIMain/_CollectMask/_GoldText"));
+        float earned = Number(PlayerProcess.Shown(output, "Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_GoldText"));
         Assert.True(earned > 0f);
         Assert.Contains("Canvas/UIMain/_AssetsText \"0\"", Part(output, 3));
         Assert.DoesNotContain("Canvas/UIMain/_AssetsText \"0\"", Part(output, 6));
