@@ -12,7 +12,7 @@ public class AdsTests
     const string Shop = "Canvas/UIMain/_BottomContent/ShopPanel/Scroll View/Viewport/Content/UIBottomPanelItem(Clone)";
     const string VideoReady = "send UnityADSClass receivedAdMsg {\"msgType\":0,\"adType\":2,\"hasAd\":1}";
 
-    static JObject Save(string save) => JObject.Parse(File.ReadAllText(Path.Combine(save, "DefaultUser.json")));
+    static JObject Save(string save) => PlayerProcess.ReadSave(save);
 
     [Fact]
     public void AVideoReadyMessageSwitchesTheAdButtons()
@@ -85,19 +85,14 @@ public class AdsTests
         Assert.True((float)Save(save)["gold"] > 0f);
     }
 
-    static string SaveAt(int level, bool removeAds)
+    static string SaveAt(int level, bool removeAds) => PlayerProcess.SaveWith(data =>
     {
-        string save = PlayerProcess.NewSave();
-        PlayerProcess.Run(save, "quit");
-        JObject data = Save(save);
         data["version"] = DateTime.Now.AddHours(-3).ToString(new CultureInfo("en-US"));
         data["_TotalDamage"] = 50f;
         data["currentCollect"] = 40f;
         data["level"] = level;
         data["removeADS"] = removeAds;
-        File.WriteAllText(Path.Combine(save, "DefaultUser.json"), data.ToString());
-        return save;
-    }
+    });
 
     // With no ad ready, each caller's no-ad path still pays: the main collect button's fallback
     // of NewShowVideoADS, and the offline panel's failure path of NewShowInteritals.

@@ -21,7 +21,7 @@ public class PlayTests
 
     static float HitPoints(string part) => part.Split('\n').Where(l => l.Contains("_HPText")).Sum(Number);
 
-    static JObject Save(string save) => JObject.Parse(File.ReadAllText(Path.Combine(save, "DefaultUser.json")));
+    static JObject Save(string save) => PlayerProcess.ReadSave(save);
 
     [Fact]
     public void TappingABlockTakesTheTapDamage()
@@ -72,21 +72,17 @@ public class PlayTests
         Assert.Equal(first * 1.5f, (float)data["currentSquareHP"], 3);
     }
 
-    static void SetAway(string save, double hours, float autoAttack)
+    static string SaveAway(double hours, float autoAttack) => PlayerProcess.SaveWith(data =>
     {
-        JObject data = Save(save);
         data["version"] = DateTime.Now.AddHours(-hours).ToString(new CultureInfo("en-US"));
         data["_TotalDamage"] = 50f;
         data["AutoATKTime"] = autoAttack;
-        File.WriteAllText(Path.Combine(save, "DefaultUser.json"), data.ToString());
-    }
+    });
 
     [Fact]
     public void TimeAwayOpensTheCollectPanelAndRunsTimersDown()
     {
-        string save = PlayerProcess.NewSave();
-        PlayerProcess.Run(save, "quit");
-        SetAway(save, 3, 20000f);
+        string save = SaveAway(3, 20000f);
 
         string output = PlayerProcess.Run(save, "wait 3", "screen Canvas/UIMain/_CollectMask", "screen Canvas/UIMain/_AssetsText",
             "click Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_CollectButton", "wait 4", "screen Canvas/UIMain/_AssetsText", "quit");
@@ -101,9 +97,7 @@ public class PlayTests
     [Fact]
     public void TimeAwayCountsAtMostTwoDays()
     {
-        string save = PlayerProcess.NewSave();
-        PlayerProcess.Run(save, "quit");
-        SetAway(save, 24 * 5, 500000f);
+        string save = SaveAway(24 * 5, 500000f);
 
         PlayerProcess.Run(save, "quit");
 

@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 public static class PlayerProcess
@@ -13,6 +14,21 @@ public static class PlayerProcess
         string dir = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         return dir;
+    }
+
+    public static string SavePath(string save) => Path.Combine(save, "DefaultUser.json");
+
+    public static JObject ReadSave(string save) => JObject.Parse(File.ReadAllText(SavePath(save)));
+
+    // A new player's save, started and quit once, then changed as the test needs.
+    public static string SaveWith(Action<JObject> change)
+    {
+        string save = NewSave();
+        Run(save, "quit");
+        JObject data = ReadSave(save);
+        change(data);
+        File.WriteAllText(SavePath(save), data.ToString());
+        return save;
     }
 
     public static string Run(string save, params string[] commands)
