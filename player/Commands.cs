@@ -196,12 +196,10 @@ public static class Commands
         if (path != null)
         {
             GameObject root = Find(path);
-            if (root == null || !root.activeInHierarchy)
+            if (root == null || !root.activeInHierarchy || Show(root.transform, path) == 0)
             {
                 Console.WriteLine("nothing shown at " + path);
-                return;
             }
-            Show(root.transform, path);
             return;
         }
         foreach (GameObject root in Scene.Roots)
@@ -213,17 +211,20 @@ public static class Commands
         }
     }
 
-    static void Show(Transform t, string path)
+    // Prints what is shown under t and returns how many lines it printed.
+    static int Show(Transform t, string path)
     {
         CanvasGroup group = t.GetComponent<CanvasGroup>();
         if (group != null && group.alpha <= 0f)
         {
-            return;
+            return 0;
         }
         string shown = Describe(t);
+        int lines = 0;
         if (shown.Length > 0)
         {
             Console.WriteLine(path + " " + shown);
+            lines++;
         }
         var seen = new Dictionary<string, int>();
         for (int i = 0; i < t.childCount; i++)
@@ -233,9 +234,10 @@ public static class Commands
             seen[child.name] = n + 1;
             if (child.gameObject.activeSelf)
             {
-                Show(child, path + "/" + child.name + (n > 0 ? "#" + n : ""));
+                lines += Show(child, path + "/" + child.name + (n > 0 ? "#" + n : ""));
             }
         }
+        return lines;
     }
 
     static string Describe(Transform t)

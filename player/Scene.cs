@@ -51,7 +51,8 @@ public static class Scene
     };
 
     // Fields whose object the scene held inside another field's object (a key ending in "_" takes
-    // every field of that prefix). A button's label ("..._Text", "...ButText") sits in its button.
+    // every field of that prefix; ".." is the owner's parent, for a panel the owner shows without
+    // showing itself). A button's label ("..._Text", "...ButText") sits in its button.
     static readonly Dictionary<string, string> Within = new Dictionary<string, string>
     {
         { "UIMain.m_TimeScaleButton", "m_DeveloperModePanel" }, { "UIMain.m_AddGoldButton", "m_DeveloperModePanel" },
@@ -62,6 +63,7 @@ public static class Scene
         { "UICollectMaskPanel._WelcomeText", "m_GoldCollectPanel" }, { "UICollectMaskPanel._GoldText", "m_GoldCollectPanel" },
         { "UICollectMaskPanel._CollectButton", "m_GoldCollectPanel" }, { "UICollectMaskPanel._DoubleGoldButton", "m_GoldCollectPanel" },
         { "UICollectMaskPanel._DoubleButText", "_DoubleGoldButton" }, { "UICollectMaskPanel.m_D_", "m_DiamondsPanel" },
+        { "UICollectMaskPanel.m_DiamondsPanel", ".." },
         { "EUAgreement.m_ContinueBut", "m_MainPanel" }, { "EUAgreement.m_CloseBut", "m_MainPanel" },
         { "EUAgreement.m_AgreeBut", "m_ContinuePanel" }, { "EUAgreement.m_ExitBut", "m_ContinuePanel" },
         { "UIEvaluatePanel.m_S_", "m_SuggestPanel" }, { "UIEvaluatePanel.m_InputFieldPlaceholder", "m_SuggestPanel" },
@@ -108,6 +110,7 @@ public static class Scene
         main.m_UIGuide = Guide();
         Fill(main);
         main.m_DeveloperModePanel.gameObject.SetActive(developer);
+        main.m_Tips.m_TipsObject.gameObject.AddComponent<Image>().sprite = new Sprite { name = "TipsPointer" };
         SetCorners(main);
 
         EUAgreement agreement = main.EUAgreement.AddComponent<EUAgreement>();
@@ -117,6 +120,7 @@ public static class Scene
         agreement.m_AgreeBut.onClick.AddListener(agreement.Agree);
         agreement.m_ExitBut.onClick.AddListener(agreement.Exit);
         main._CollectMask.m_D_CollectButton.onClick.AddListener(main._CollectMask.CollectGameGold);
+        Fill(main._EvaluatePanel.AddComponent<UIEvaluatePanel>());
         foreach (MenuManager menu in Panels.Values.OfType<MenuManager>())
         {
             menu.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
@@ -208,6 +212,10 @@ public static class Scene
         if (holder == null && label != name && label.Contains("But"))
         {
             holder = type.GetFields().Where(f => f.FieldType == typeof(Button) && f.Name.StartsWith(label, StringComparison.OrdinalIgnoreCase)).Select(f => f.Name).FirstOrDefault();
+        }
+        if (holder == "..")
+        {
+            return owner.transform.parent;
         }
         FieldInfo field = holder == null ? null : type.GetField(holder);
         if (field == null)
@@ -383,6 +391,7 @@ public static class Scene
         RandomRewardBlock rewardBlock = reward.GetComponent<RandomRewardBlock>();
         rewardBlock.m_BlockBody = Child("m_BlockBody", reward.transform, typeof(CircleCollider2D), typeof(SpriteRenderer)).gameObject;
         rewardBlock.m_BlockBody.layer = 12;
+        rewardBlock.m_BlockBody.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "RewardBlock" };
         Fill(rewardBlock);
         world.m_RewardBlock = rewardBlock;
 
@@ -390,6 +399,7 @@ public static class Scene
         Transform noAds = Child("NoADSBlock", noAdsHolder, typeof(NoADSBlock), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(SpriteRenderer));
         noAds.gameObject.layer = 14;
         noAds.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        noAds.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "NoADSBall" };
         world.m_NoADSBlock = noAds.GetComponent<NoADSBlock>();
         world.m_NoADSBlock.m_Rigid = noAds.GetComponent<Rigidbody2D>();
         Fill(world.m_NoADSBlock);
