@@ -215,8 +215,10 @@ public static class Commands
     static int Show(Transform t, string path)
     {
         CanvasGroup group = t.GetComponent<CanvasGroup>();
-        if (group != null && group.alpha <= 0f)
+        Vector2 place = t is RectTransform rect ? rect.anchoredPosition : Vector2.zero;
+        if ((group != null && group.alpha <= 0f) || (Math.Abs(place.x) >= 5000f && Math.Abs(place.y) >= 5000f))
         {
+            // Hidden, or parked off the screen as the game does with its panels and tips.
             return 0;
         }
         string shown = Describe(t);

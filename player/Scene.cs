@@ -39,7 +39,7 @@ public static class Scene
         "m_TopMask", "m_BottomMask", "m_Bonus", "m_Time", "m_ContinuePanel", "m_DiamondsPanel", "m_PrestigeTipsRed", "m_GainTipsRed",
         "m_SupplyTipsRed", "m_WhatMask", "m_OpenTurntableLight", "m_CurrentDashboardTime", "_FreeMask", "_FreeButton", "m_FreeUnlockButton",
         "m_Extra", "_DropDown", "m_ItemBut_ADSImage", "m_ItemBut_DiamondImage", "m_StarListObj", "m_TipsObject", "startUI", "dataMgrUI",
-        "reAskbg", "collectMsg", "msg2", "m_AnimText", "m_AnimQuanQuan",
+        "reAskbg", "collectMsg", "msg2", "m_AnimText", "m_AnimQuanQuan", "LoadScreen",
     };
 
     // How many elements the scene gave each array or list of objects.
@@ -69,7 +69,7 @@ public static class Scene
         { "UIEvaluatePanel.m_S_", "m_SuggestPanel" }, { "UIEvaluatePanel.m_InputFieldPlaceholder", "m_SuggestPanel" },
         { "UIEvaluatePanel.m_SendButton", "m_SuggestPanel" },
         { "RandomBonus.m_Button", "m_Bonus" }, { "RandomBonus.m_Image", "m_Bonus" }, { "RandomBonus.fillImage", "m_Bonus" },
-        { "RandomBonus.m_TimeImage", "m_Time" }, { "RandomBonus.m_TimeText", "m_Time" },
+        { "RandomBonus.m_TimeImage", "m_Time" }, { "RandomBonus.m_TimeText", "m_Time" }, { "UISupplyItem.m_TipsText", "m_TextObject" },
     };
 
     static readonly Dictionary<Type, Component> Panels = new Dictionary<Type, Component>();
@@ -91,7 +91,7 @@ public static class Scene
         canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1080f, 1920f);
         UIMain main = Add<UIMain>("UIMain", canvas.transform);
         Fill(Add<UIAwardTip>("UIAwardTip", canvas.transform));
-        Fill(Add<SecretUI>("SecretUI", canvas.transform));
+        SecretUI secret = Add<SecretUI>("SecretUI", canvas.transform);
 
         GameController gc = controller.GetComponent<GameController>();
         gc.m_ADSClass = ads.GetComponent<UnityADSClass>();
@@ -111,6 +111,22 @@ public static class Scene
         Fill(main);
         main.m_DeveloperModePanel.gameObject.SetActive(developer);
         main.m_Tips.m_TipsObject.gameObject.AddComponent<Image>().sprite = new Sprite { name = "TipsPointer" };
+        main.m_ADSLoadingMask.m_Duration = 5f;
+        main.m_ADSLoadingMask.m_RotaSpeed = 180f;
+        main._GoldTipsText.gameObject.AddComponent<AutoHide>();
+        TestCode pulse = main.m_SubscriptionOpenButton.gameObject.AddComponent<TestCode>();
+        pulse.m_RhythmObject = pulse.gameObject;
+        pulse.m_RhythmDelay = 2f;
+        pulse.m_RhythmDelayDuration = 0.5f;
+        pulse.m_Curve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.5f, 1.2f), new Keyframe(1f, 1f));
+        for (int i = 1; i <= 5; i++)
+        {
+            UISupplyItem item = Add<UISupplyItem>("SupplyItem" + i, main.m_UISupplyTank.transform);
+            item.m_LanguageKey = "SupplyItem" + i;
+            Fill(item);
+        }
+        Privacy(secret);
+        Fill(Add<TestLoadScreen>("LoadScreen", canvas.transform));
         SetCorners(main);
 
         EUAgreement agreement = main.EUAgreement.AddComponent<EUAgreement>();
@@ -267,6 +283,29 @@ public static class Scene
         return component;
     }
 
+    // The privacy consent pages; their buttons were wired to clickBtn(0..9) in the scene.
+    static void Privacy(SecretUI secret)
+    {
+        secret.startUI = Child("startUI", secret.transform).gameObject;
+        secret.dataMgrUI = Child("dataMgrUI", secret.transform).gameObject;
+        Transform ask = Child("askbg", secret.startUI.transform);
+        Child("msg1", ask, typeof(Text)).GetComponent<Text>().text = "We use your data to show ads and improve the game.";
+        Child("msg2", ask, typeof(Text)).GetComponent<Text>().text = "You can change this later in the settings.";
+        var pages = new Dictionary<int, Transform>
+        {
+            { 0, ask }, { 1, ask }, { 8, ask }, { 2, Child("reAskbg", secret.startUI.transform) },
+            { 4, Child("btnbg", secret.dataMgrUI.transform) }, { 6, Child("collectMsg", secret.dataMgrUI.transform) },
+        };
+        pages[3] = pages[2];
+        pages[5] = pages[7] = pages[4];
+        pages[9] = pages[6];
+        foreach (var page in pages)
+        {
+            int type = page.Key;
+            Child("btn" + type, page.Value, typeof(Button), typeof(Image)).GetComponent<Button>().onClick.AddListener(() => secret.clickBtn(type));
+        }
+    }
+
     // Five tabs, each a toggle with Background/Label, the last with its SettingImage.
     static UIBottomToggle BottomToggle(Transform parent)
     {
@@ -319,6 +358,13 @@ public static class Scene
         Block(square.transform, 10);
         Resources.Register("Prefabs/SquarePrefabs/SuqareBody", square);
 
+        for (int i = 0; i < 26; i++)
+        {
+            GameObject trail = Asset("trail_Rocket_" + i, typeof(TrailRenderer), typeof(TrailSortingOrder));
+            trail.GetComponent<TrailSortingOrder>().m_TrailRanderer = trail.GetComponent<TrailRenderer>();
+            trail.GetComponent<TrailSortingOrder>().m_SortingOrder = -1;
+            Resources.Register("Prefabs/BallTrail/trail_Rocket_" + i, trail);
+        }
         for (int i = 0; i < 5; i++)
         {
             Resources.Register("Prefabs/BigBallEffect/BigBallEffect_" + i, Asset("BigBallEffect_" + i, typeof(ParticleSystem)));
@@ -361,8 +407,6 @@ public static class Scene
         square.GetComponent<CircleCollider2D>().radius = 0.6f;
         BlockBody block = square.GetComponent<BlockBody>();
         block.m_BlockBody = block;
-        block.m_StartColor = Color.green;
-        block.m_EndColor = Color.red;
         block.m_DmageCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
         Fill(block);
         block.m_CCollider = square.GetComponent<CircleCollider2D>();

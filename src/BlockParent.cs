@@ -62,7 +62,7 @@ public class BlockParent : MonoBehaviour
         startSize = m_SpriteRenderer.transform.localScale;
 
         ColorHSV.m_StartColor = m_StartColor;
-        ColorHSV.m_StartColor = m_EndColor;
+        ColorHSV.m_EndColor = m_EndColor;
         ColorHSV.StartHSV();
         HitDelay.Start();
 

@@ -31,7 +31,10 @@ public static class PlayerProcess
         return save;
     }
 
-    public static string Run(string save, params string[] commands)
+    public static string Run(string save, params string[] commands) => RunWith(new string[0], save, commands);
+
+    // Runs the player with more options (such as --developer).
+    public static string RunWith(string[] options, string save, params string[] commands)
     {
         var start = new ProcessStartInfo("dotnet")
         {
@@ -43,6 +46,10 @@ public static class PlayerProcess
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "player.dll"));
         start.ArgumentList.Add("--save");
         start.ArgumentList.Add(save);
+        foreach (string option in options)
+        {
+            start.ArgumentList.Add(option);
+        }
         start.Environment["LANG"] = "en_US.UTF-8";
         using (Process process = Process.Start(start))
         {
