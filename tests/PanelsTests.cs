@@ -179,13 +179,20 @@ public class PanelsTests
         {
             player.Do(VideoReady);
             player.Do("wait 2");
-            for (int round = 0; round < 5 && !player.Output.Contains("event_diamond_appear"); round++)
+            // The block shows where a block dies, unless the level ends with that death and hides it.
+            string award = "";
+            for (int round = 0; round < 10 && !award.Contains("awardTipAllText1"); round++)
             {
-                player.TapEveryBlock(0.2f, "event_diamond_appear");
+                int shown = Regex.Matches(player.Output, "event_diamond_appear").Count;
+                player.TapEveryBlock(0.2f, () => Regex.Matches(player.Output, "event_diamond_appear").Count > shown);
+                Match block = Regex.Match(player.Do("screen WorldRoot/RandomRewardBlock"), @"@(\d+),(\d+)");
+                if (block.Success)
+                {
+                    player.Do("touch " + block.Groups[1].Value + " " + block.Groups[2].Value);
+                    award = player.Do("screen Canvas/UIAwardTip");
+                }
             }
-            Match block = Regex.Match(player.Do("screen WorldRoot/RandomRewardBlock"), @"@(\d+),(\d+)");
-            player.Do("touch " + block.Groups[1].Value + " " + block.Groups[2].Value);
-            Assert.Contains("Canvas/UIAwardTip/awardTipAllText1 \"4\"", player.Do("screen Canvas/UIAwardTip"));
+            Assert.Contains("Canvas/UIAwardTip/awardTipAllText1 \"4\"", award);
             player.Do("click Canvas/UIAwardTip/collectButton");
             player.Do("wait 3");
             Assert.Contains("m_TopGameGoldText \"4\"", player.Do("screen Canvas/UIMain/m_TopGameGold"));

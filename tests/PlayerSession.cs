@@ -52,14 +52,14 @@ public sealed class PlayerSession : IDisposable
         return printed.ToString();
     }
 
-    // Touches each live block where the screen shows it, stopping early once the player has
-    // printed the text given; returns what the touches printed.
-    public string TapEveryBlock(float seconds = 0.2f, string until = null)
+    // Touches each live block where the screen shows it, stopping early once stop says so;
+    // returns what the touches printed.
+    public string TapEveryBlock(float seconds = 0.2f, Func<bool> stop = null)
     {
         var printed = new StringBuilder();
         foreach (Match block in Regex.Matches(Do("screen WorldRoot/SquarList"), @"_HPText ""[^""]*"" @(\d+),(\d+)"))
         {
-            if (until != null && Output.Contains(until))
+            if (stop != null && stop())
             {
                 break;
             }
