@@ -108,6 +108,18 @@ public class TabsTests
         Assert.True((float)PlayerProcess.ReadSave(save)["gold"] > 0f);
     }
 
+    // The scene's pointer triggers open and close each reward's tip.
+    [Fact]
+    public void TheSupplyTanksRewardTipsOpenAndClose()
+    {
+        string output = PlayerProcess.Run(SaveWith(data => data["level"] = 20), "click " + Balls + "/m_ItemButton",
+            "send " + Tank + "/SupplyItem2 OpenTips", "screen " + Tank + "/SupplyItem2", "send " + Tank + "/SupplyItem2 CloseTips",
+            "screen " + Tank + "/SupplyItem2", "quit");
+
+        Assert.Contains(Tank + "/SupplyItem2/m_TextObject/m_TipsText \"10 diamonds\"", output);
+        Assert.Contains("nothing shown at " + Tank + "/SupplyItem2", output);
+    }
+
     [Fact]
     public void ABigBallStartsANewRunThroughTheWarningPanel()
     {
