@@ -33,8 +33,8 @@ public static class PlayerProcess
 
     public static string Run(string save, params string[] commands) => RunWith(new string[0], save, commands);
 
-    // Runs the player with more options (such as --developer).
-    public static string RunWith(string[] options, string save, params string[] commands)
+    // Starts the built player on the save folder, its input and output redirected.
+    public static Process Start(string save, params string[] options)
     {
         var start = new ProcessStartInfo("dotnet")
         {
@@ -51,7 +51,13 @@ public static class PlayerProcess
             start.ArgumentList.Add(option);
         }
         start.Environment["LANG"] = "en_US.UTF-8";
-        using (Process process = Process.Start(start))
+        return Process.Start(start);
+    }
+
+    // Runs the player with more options (such as --developer).
+    public static string RunWith(string[] options, string save, params string[] commands)
+    {
+        using (Process process = Start(save, options))
         {
             var output = process.StandardOutput.ReadToEndAsync();
             var errors = process.StandardError.ReadToEndAsync();

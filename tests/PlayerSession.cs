@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -15,18 +14,7 @@ public sealed class PlayerSession : IDisposable
 
     public PlayerSession(string save)
     {
-        var start = new ProcessStartInfo("dotnet")
-        {
-            RedirectStandardInput = true,
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-            UseShellExecute = false,
-        };
-        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "player.dll"));
-        start.ArgumentList.Add("--save");
-        start.ArgumentList.Add(save);
-        start.Environment["LANG"] = "en_US.UTF-8";
-        process = Process.Start(start);
+        process = PlayerProcess.Start(save);
         process.ErrorDataReceived += (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
         process.BeginErrorReadLine();
     }
