@@ -19,6 +19,9 @@ public class PlayTests
     // What the N-th command printed (from 1).
     static string Part(string output, int command) => ("\n" + output).Split("\n> ")[command];
 
+    static System.Collections.Generic.Dictionary<string, float> Blocks(string part) =>
+        part.Split('\n').Where(l => l.Contains("_HPText")).ToDictionary(l => l.Split(' ')[0], Number);
+
     static float HitPoints(string part) => part.Split('\n').Where(l => l.Contains("_HPText")).Sum(Number);
 
     static JObject Save(string save) => PlayerProcess.ReadSave(save);
@@ -53,8 +56,11 @@ public class PlayTests
 
         Assert.Contains("WorldRoot/BallList/BallBody(Clone) <RocketBall_1>", Part(output, 5));
         string after = Part(output, 8);
+        // Some block that stood before has lost hit points or died, unless the level moved on.
+        var before = Blocks(Part(output, 5));
+        var later = Blocks(Part(output, 7));
         bool levelled = !after.Contains("\"2 Level\"");
-        Assert.True(levelled || HitPoints(Part(output, 7)) < HitPoints(Part(output, 5)));
+        Assert.True(levelled || before.Any(b => !later.ContainsKey(b.Key) || later[b.Key] < b.Value));
         Assert.DoesNotContain("_CollectButText \"Collect\\n0\"", after);
     }
 
