@@ -180,6 +180,7 @@ public class PanelsTests
             player.Do(VideoReady);
             player.Do("wait 2");
             // The block shows where a block dies, unless the level ends with that death and hides it.
+            // An appearance holds the next one back for two minutes.
             string award = "";
             for (int round = 0; round < 10 && !award.Contains("awardTipAllText1"); round++)
             {
@@ -190,6 +191,10 @@ public class PanelsTests
                 {
                     player.Do("touch " + block.Groups[1].Value + " " + block.Groups[2].Value);
                     award = player.Do("screen Canvas/UIAwardTip");
+                }
+                else if (Regex.Matches(player.Output, "event_diamond_appear").Count > shown)
+                {
+                    player.Do("wait 121");
                 }
             }
             Assert.Contains("Canvas/UIAwardTip/awardTipAllText1 \"4\"", award);
