@@ -175,16 +175,17 @@ public class PanelsTests
     [Fact]
     public void TheRewardBlockAppearsWhereABlockDiesAndGivesDiamonds()
     {
-        using (var player = new PlayerSession(SaveAt(21)))
+        using (var player = new PlayerSession(SaveAt(21, 0, data => data["m_BossLevel"] = 60)))
         {
             player.Do(VideoReady);
             player.Do("wait 2");
             // The block shows where a block dies, unless the level ends with that death and hides it.
             // An appearance holds the next one back for two minutes.
             string award = "";
-            for (int round = 0; round < 10 && !award.Contains("awardTipAllText1"); round++)
+            for (int round = 0; round < 30 && !award.Contains("awardTipAllText1"); round++)
             {
                 int shown = Regex.Matches(player.Output, "event_diamond_appear").Count;
+                player.Do("wait 0.5");
                 player.TapEveryBlock(0.2f, () => Regex.Matches(player.Output, "event_diamond_appear").Count > shown);
                 Match block = Regex.Match(player.Do("screen WorldRoot/RandomRewardBlock"), @"@(\d+),(\d+)");
                 if (block.Success)
