@@ -70,6 +70,7 @@ public static class Scene
         { "UIEvaluatePanel.m_SendButton", "m_SuggestPanel" },
         { "RandomBonus.m_Button", "m_Bonus" }, { "RandomBonus.m_Image", "m_Bonus" }, { "RandomBonus.fillImage", "m_Bonus" },
         { "RandomBonus.m_TimeImage", "m_Time" }, { "RandomBonus.m_TimeText", "m_Time" }, { "UISupplyItem.m_TipsText", "m_TextObject" },
+        { "UIBottomPanelItem._FreeText", "_FreeMask" }, { "UIGuide.m_TapUpText", "m_Panel" },
     };
 
     static readonly Dictionary<Type, Component> Panels = new Dictionary<Type, Component>();
@@ -110,6 +111,7 @@ public static class Scene
         main.m_UIGuide = Guide();
         Fill(main);
         main.m_DeveloperModePanel.gameObject.SetActive(developer);
+        main.m_UISupplyTank.m_CollectButton.gameObject.SetActive(false);
         main.m_Tips.m_TipsObject.gameObject.AddComponent<Image>().sprite = new Sprite { name = "TipsPointer" };
         main.m_ADSLoadingMask.m_Duration = 5f;
         main.m_ADSLoadingMask.m_RotaSpeed = 180f;

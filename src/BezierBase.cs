@@ -1,7 +1,8 @@
 /*
  * A gold or diamond fly effect: InitEmit flies it from one point to another on a curve raised by
  * jumpHeight, taking time seconds (divided by MoveSpeed). Its rigidbody is not simulated while it
- * flies; on arrival it hides itself and runs the callback when one is given.
+ * flies; on arrival it parks off the screen at (0, 20), where WorldRoot keeps its flyers, and runs
+ * the callback when one is given.
  */
 using System;
 using UnityEngine;
@@ -47,7 +48,7 @@ public class BezierBase : MonoBehaviour
         if (m_FlyTime.ReachTarget())
         {
             m_FlyTime.SetTarget(0f);
-            gameObject.SetActive(false);
+            transform.position = new Vector2(0f, 20f);
             if (m_Callback != null)
             {
                 m_Callback();

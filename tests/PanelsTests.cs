@@ -239,6 +239,8 @@ public class PanelsTests
         {
             data["unlockBigBall"][0] = false;
             data["m_PlayADSCount"] = 5;
+            // The ad count holds only while the save's day is Beijing's day.
+            data["version"] = DateTime.UtcNow.AddHours(8).ToString(new CultureInfo("en-US"));
         });
         string output = PlayerProcess.Run(save, "wait 2", "screen WorldRoot/NoADSBall", "touch 540 960", "screen " + Panel,
             "click " + Panel + "/m_BuyButton", "click " + Panel + "/m_CloseButton", "screen " + Panel, "quit");
@@ -267,6 +269,7 @@ public class PanelsTests
             player.TapEveryBlock(5f);
             player.Do("wait 2");
             Assert.Contains("Android <- logEvent {\"type\":\"trutorial\",\"success\": 1}", player.Output);
+            Assert.DoesNotContain("m_TapUpText", player.Do("screen Canvas"));
         }
         Assert.False((bool)PlayerProcess.ReadSave(save)["adoptTips"]);
     }

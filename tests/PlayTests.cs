@@ -48,20 +48,34 @@ public class PlayTests
         Assert.Contains("Canvas/UIMain/_CollectButton/_CollectButText \"Collect\\n0\"", output);
     }
 
+    // Beside seven balls already bought, a new one joins; they damage blocks with no touch and stay
+    // inside the walls (their centres never pass the walls' outer sides).
     [Fact]
     public void ABoughtBallDamagesBlocksWithNoTouch()
     {
-        string output = PlayerProcess.Run(PlayerProcess.NewSave(), TapBoss + " 3", "click Canvas/UIMain/_CollectButton", "wait 4",
-            "click " + Ball1, "screen WorldRoot", "wait 60", "screen WorldRoot", "screen Canvas/UIMain", "quit");
+        string save = PlayerProcess.SaveWith(data =>
+        {
+            data["level"] = 3;
+            data["m_IsBossLevel"] = false;
+            data["m_BossLevel"] = 6;
+            data["gold"] = 10f;
+            for (int i = 2; i <= 8; i++)
+            {
+                data["unlockBall"][i] = false;
+            }
+        });
+        string[] idle = Enumerable.Repeat(new[] { "wait 10", "screen WorldRoot/BallList" }, 6).SelectMany(c => c).ToArray();
+        string output = PlayerProcess.Run(save, new[] { "click " + Ball1, "screen WorldRoot" }.Concat(idle).Concat(new[] { "screen WorldRoot", "screen Canvas/UIMain", "quit" }).ToArray());
 
-        Assert.Contains("WorldRoot/BallList/BallBody(Clone) <RocketBall_1>", Part(output, 5));
-        string after = Part(output, 8);
-        // Some block that stood before has lost hit points or died, unless the level moved on.
-        var before = Blocks(Part(output, 5));
-        var later = Blocks(Part(output, 7));
-        bool levelled = !after.Contains("\"2 Level\"");
+        Assert.Contains("WorldRoot/BallList/BallBody(Clone)#7 <RocketBall_1>", Part(output, 2));
+        var before = Blocks(Part(output, 2));
+        var later = Blocks(Part(output, 15));
+        bool levelled = !Part(output, 16).Contains("\"3 Level\"");
         Assert.True(levelled || before.Any(b => !later.ContainsKey(b.Key) || later[b.Key] < b.Value));
-        Assert.DoesNotContain("_CollectButText \"Collect\\n0\"", after);
+        Assert.DoesNotContain("_CollectButText \"Collect\\n0\"", Part(output, 16));
+        var places = Regex.Matches(output, @"BallBody\(Clone\)\S* <RocketBall_\d+> @(-?\d+),(-?\d+)");
+        Assert.True(places.Count >= 48);
+        Assert.All(places, p => Assert.True(Math.Abs(int.Parse(p.Groups[1].Value) - 540) <= 600 && Math.Abs(int.Parse(p.Groups[2].Value) - 1080) <= 600, p.Value));
     }
 
     [Fact]

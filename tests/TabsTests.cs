@@ -94,6 +94,7 @@ public class TabsTests
         string output = PlayerProcess.Run(save, "click " + Balls + "#1/m_ItemButton", VideoReady, "click " + Balls + "/m_ItemButton", "click " + Tank + "/m_OrderButton", Rewarded,
             "wait 1", "screen " + Tank, "click " + Tank + "/m_CloseButton", "quit");
         Assert.Contains(Tank + "/m_ArriveText \"Arrive in 04:00:00\"", output);
+        Assert.DoesNotContain(Tank + "/m_CollectButton", output);
         JObject data = PlayerProcess.ReadSave(save);
         Assert.Equal(1, (int)data["m_SupplyTankRewardIndex"]);
 

@@ -182,9 +182,13 @@ namespace UnityEngine
         }
 
         // Calls the named method on every MonoBehaviour of this object, as Android's
-        // UnitySendMessage and the scene's event triggers do.
+        // UnitySendMessage and the scene's event triggers do; an inactive object gets nothing.
         public void SendMessage(string methodName, object value = null)
         {
+            if (!activeInHierarchy)
+            {
+                return;
+            }
             bool received = false;
             foreach (Component c in m_Components.ToArray())
             {

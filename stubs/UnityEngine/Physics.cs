@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's 2D physics (UnityEngine): a plain step in which each simulated
 // Rigidbody2D moves by its velocity (and gravity times gravityScale); when one of its circle
-// colliders starts to touch another enabled collider, its behaviours get OnCollisionEnter2D and
-// its velocity is reflected off the contact. Physics2D.Raycast finds the collider under a point.
+// colliders starts to touch another enabled collider, its behaviours get OnCollisionEnter2D; on
+// any step that it touches one and moves into it, its velocity is reflected off the contact.
+// Physics2D.Raycast finds the collider under a point.
 using System;
 using System.Collections.Generic;
 
@@ -21,8 +22,8 @@ namespace UnityEngine
         internal Vector2 Center => transform.position + (Vector3)Vector2.Scale(offset, transform.LossyScale);
         internal bool Usable => isActiveAndEnabled;
 
-        // The point of this collider's outline nearest to p (p itself when inside), and whether
-        // p lies inside.
+        // The point of this collider's outline nearest to p (a circle gives p itself when inside),
+        // and whether p lies inside.
         internal virtual Vector2 Closest(Vector2 p, out bool inside)
         {
             inside = false;
@@ -54,6 +55,11 @@ namespace UnityEngine
             Vector2 half = Vector2.Scale(size, transform.LossyScale) / 2f;
             Vector2 q = new Vector2(Mathf.Clamp(p.x, c.x - Math.Abs(half.x), c.x + Math.Abs(half.x)), Mathf.Clamp(p.y, c.y - Math.Abs(half.y), c.y + Math.Abs(half.y)));
             inside = q == p;
+            if (inside)
+            {
+                float dx = Math.Abs(half.x) - Math.Abs(p.x - c.x), dy = Math.Abs(half.y) - Math.Abs(p.y - c.y);
+                q = dx < dy ? new Vector2(c.x + Math.Sign(p.x - c.x) * Math.Abs(half.x), p.y) : new Vector2(p.x, c.y + Math.Sign(p.y - c.y) * Math.Abs(half.y));
+            }
             return q;
         }
     }
@@ -136,7 +142,7 @@ namespace UnityEngine
                 }
                 Vector2 centre = circle.Center;
                 Vector2 nearest = other.Closest(centre, out bool inside);
-                Vector2 normal = centre - nearest;
+                Vector2 normal = inside ? nearest - centre : centre - nearest;
                 float distance = normal.magnitude;
                 if (other is CircleCollider2D otherCircle)
                 {
@@ -149,14 +155,14 @@ namespace UnityEngine
                     continue;
                 }
                 contacts.Add((circle, other));
-                if (s_Contacts.Contains((circle, other)))
-                {
-                    continue;
-                }
-                normal = inside || normal.magnitude < 1e-5f ? -body.velocity.normalized : normal.normalized;
+                normal = normal.magnitude < 1e-5f ? -body.velocity.normalized : normal.normalized;
                 if (Vector2.Dot(body.velocity, normal) < 0f)
                 {
                     body.velocity -= 2f * Vector2.Dot(body.velocity, normal) * normal;
+                }
+                if (s_Contacts.Contains((circle, other)))
+                {
+                    continue;
                 }
                 Collision2D collision = new Collision2D { collider = other };
                 foreach (MonoBehaviour behaviour in body.GetComponents<MonoBehaviour>())
