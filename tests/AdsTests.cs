@@ -75,7 +75,7 @@ public class AdsTests
     [Fact]
     public void AnInterstitialsStatusMessageEndsInItsSuccess()
     {
-        string save = SaveAt(11, false);
+        string save = SaveAt(11);
         string output = PlayerProcess.Run(save, "send UnityADSClass receivedAdMsg {\"msgType\":0,\"adType\":1,\"hasAd\":1}", "wait 3",
             "click Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_CollectButton", "send UnityADSClass receivedAdMsg {\"msgType\":2,\"adType\":1,\"adPlayStatus\":0,\"adPlatform\":1}",
             "wait 4", "screen Canvas/UIMain/_AssetsText", "quit");
@@ -85,13 +85,12 @@ public class AdsTests
         Assert.True((float)Save(save)["gold"] > 0f);
     }
 
-    static string SaveAt(int level, bool removeAds) => PlayerProcess.SaveWith(data =>
+    static string SaveAt(int level) => PlayerProcess.SaveWith(data =>
     {
         data["version"] = DateTime.Now.AddHours(-3).ToString(new CultureInfo("en-US"));
         data["_TotalDamage"] = 50f;
         data["currentCollect"] = 40f;
         data["level"] = level;
-        data["removeADS"] = removeAds;
     });
 
     // With no ad ready, each caller's no-ad path still pays: the main collect button's fallback
@@ -99,7 +98,7 @@ public class AdsTests
     [Fact]
     public void WithNoAdReadyTheFallbackPaysWithoutAnAd()
     {
-        string save = SaveAt(11, false);
+        string save = SaveAt(11);
         string output = PlayerProcess.Run(save, "wait 3", "click Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_CollectButton", "wait 4",
             "click Canvas/UIMain/_CollectButton", "wait 4", "quit");
 
@@ -107,17 +106,5 @@ public class AdsTests
         Assert.Contains("click_main_collectGold_collect : ADSType-NoAD", output);
         Assert.Contains("click_offline_collect_12.27 : ADSType-NoAD", output);
         Assert.Equal(0f, (float)Save(save)["currentCollect"]);
-    }
-
-    [Fact]
-    public void RemovedAdsSkipTheInterstitial()
-    {
-        string save = SaveAt(11, true);
-        string output = PlayerProcess.Run(save, "send UnityADSClass receivedAdMsg {\"msgType\":0,\"adType\":1,\"hasAd\":1}", "wait 3",
-            "click Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_CollectButton", "wait 4", "quit");
-
-        Assert.DoesNotContain("Android <- showAds", output);
-        Assert.Contains("click_offline_collect_12.27 : ADSType-NoAD", output);
-        Assert.True((float)Save(save)["gold"] > 0f);
     }
 }

@@ -120,24 +120,6 @@ public class PanelsTests
         }
     }
 
-    [Fact]
-    public void AnExpiredSubscriptionEndsAtStartAndACurrentOneStays()
-    {
-        Func<int, string> subscribed = days => SaveAt(1, 0, data =>
-        {
-            data["m_IsSubscription"] = true;
-            data["m_SubscriptionMultiple"] = 2;
-            data["m_SubscriptionVersion"] = Hours(-24 * days);
-        });
-        string expired = subscribed(40);
-        string current = subscribed(10);
-        PlayerProcess.Run(expired, "quit");
-        PlayerProcess.Run(current, "quit");
-
-        Assert.False((bool)PlayerProcess.ReadSave(expired)["m_IsSubscription"]);
-        Assert.True((bool)PlayerProcess.ReadSave(current)["m_IsSubscription"]);
-    }
-
     static PlayerSession RatingOpen()
     {
         var player = new PlayerSession(SaveAt(11));

@@ -34,10 +34,15 @@ public class PlayTests
         Assert.Equal(HitPoints(Part(output, 1)) - 1f, HitPoints(Part(output, 3)));
     }
 
+    // The first boss dies under the tap; the next level's blocks have one and a half times the hit
+    // points, and collect moves the waiting gold into the player's gold.
     [Fact]
     public void KilledBlocksAdvanceTheLevelAndCollectMovesTheGoldBelowLevel11()
     {
-        string output = PlayerProcess.Run(PlayerProcess.NewSave(), TapBoss + " 3", "screen Canvas/UIMain",
+        string save = PlayerProcess.NewSave();
+        PlayerProcess.Run(save, "quit");
+        float first = (float)Save(save)["currentSquareHP"];
+        string output = PlayerProcess.Run(save, TapBoss + " 3", "screen Canvas/UIMain",
             "click Canvas/UIMain/_CollectButton", "wait 4", "screen Canvas/UIMain/_AssetsText", "screen Canvas/UIMain/_CollectButton/_CollectButText", "quit");
 
         Assert.Contains("GameAnalytics progression Complete Level_1 Prestige_0", output);
@@ -46,6 +51,9 @@ public class PlayTests
         Assert.True(waiting > 0f);
         Assert.Equal(waiting, Number(PlayerProcess.Shown(output, "Canvas/UIMain/_AssetsText")));
         Assert.Contains("Canvas/UIMain/_CollectButton/_CollectButText \"Collect\\n0\"", output);
+        JObject data = Save(save);
+        Assert.Equal(5, (int)data["m_BossLevel"]);
+        Assert.Equal(first * 1.5f, (float)data["currentSquareHP"], 3);
     }
 
     // Beside seven balls already bought, a new one joins; they damage blocks with no touch and stay
@@ -76,20 +84,6 @@ public class PlayTests
         var places = Regex.Matches(output, @"BallBody\(Clone\)\S* <RocketBall_\d+> @(-?\d+),(-?\d+)");
         Assert.True(places.Count >= 48);
         Assert.All(places, p => Assert.True(Math.Abs(int.Parse(p.Groups[1].Value) - 540) <= 600 && Math.Abs(int.Parse(p.Groups[2].Value) - 1080) <= 600, p.Value));
-    }
-
-    [Fact]
-    public void LevelsMultiplyHitPointsByOneAndAHalfAfterTheFirstBoss()
-    {
-        string save = PlayerProcess.NewSave();
-        PlayerProcess.Run(save, "quit");
-        float first = (float)Save(save)["currentSquareHP"];
-        PlayerProcess.Run(save, TapBoss + " 3", "quit");
-
-        JObject data = Save(save);
-        Assert.Equal(2, (int)data["level"]);
-        Assert.Equal(5, (int)data["m_BossLevel"]);
-        Assert.Equal(first * 1.5f, (float)data["currentSquareHP"], 3);
     }
 
     static string SaveAway(double hours, float autoAttack) => PlayerProcess.SaveWith(data =>

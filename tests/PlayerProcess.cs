@@ -68,6 +68,27 @@ public static class PlayerProcess
         }
     }
 
+    // Waits for the game's background writer until the save in this folder shows what the test
+    // waits for, a few seconds at most (a save still being written does not parse).
+    public static JObject WaitForSave(string save, Func<JObject, bool> done)
+    {
+        for (var watch = Stopwatch.StartNew(); watch.Elapsed.TotalSeconds < 5; System.Threading.Thread.Sleep(20))
+        {
+            try
+            {
+                JObject data = ReadSave(save);
+                if (done(data))
+                {
+                    return data;
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+        throw new TimeoutException("the save was not written");
+    }
+
     // The screen line of the object at this path (path, then what it shows).
     public static string Shown(string output, string path)
     {

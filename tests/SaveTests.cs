@@ -2,7 +2,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -22,8 +21,7 @@ public class SaveTests
             player.Do("wait 1");
             File.Delete(PlayerProcess.SavePath(save));
             player.Do("pause");
-            Thread.Sleep(1000);
-            JObject data = PlayerProcess.ReadSave(save);
+            JObject data = PlayerProcess.WaitForSave(save, written => true);
             DateTime version = DateTime.Parse((string)data["version"], new CultureInfo("en-US"));
             Assert.True(Math.Abs((DateTime.Now - version).TotalMinutes) < 2);
             Assert.False((bool)data["firstGame"]);

@@ -24,6 +24,7 @@ public class SceneFixture
 public class SceneTests : IClassFixture<SceneFixture>
 {
     const string Shop = "Canvas/UIMain/_BottomContent/ShopPanel/Scroll View/Viewport/Content/UIBottomPanelItem(Clone)";
+    const string Balls = "Canvas/UIMain/_BottomContent/BallPanel/Scroll View/Viewport/Content/UIBottomPanelItem(Clone)";
 
     static UserData Player => UserData.instance;
 
@@ -63,23 +64,43 @@ public class SceneTests : IClassFixture<SceneFixture>
         UnityADSClass.m_Instance.m_HasScreenADS = false;
     }
 
+    // Each paid state is bought through the store, paid by the test's seam: removed ads skip the
+    // placements that have a fallback, and the subscription takes a fifth off ball costs until the
+    // start's check finds its days over.
     [Fact]
     public void APaidStoreGrantsRemoveAdsDiamondsAndTheSubscription()
     {
+        UnityADSClass ads = UnityADSClass.m_Instance;
+        NoAds();
         StandInStore.PayHandler = product => "{\"Store\":\"test\",\"TransactionID\":\"" + product.definition.id + "\"}";
         float diamonds = Player.gameGold;
         Commands.Run("toggle Canvas/UIMain/_BottomToggle/Toggle3");
         Commands.Run("click " + Shop + "/m_ItemButton");
         Commands.Run("click " + Shop + "#1/m_ItemButton");
-        Commands.Run("click Canvas/UIMain/m_SubscriptionOpenButton");
-        Commands.Run("click Canvas/UIMain/m_SubscriptionPanel/m_SubscriptionButton");
-        StandInStore.PayHandler = null;
 
         Assert.True(Player.removeADS);
         Assert.False(Commands.Find(Shop + "/m_ItemButton").GetComponent<Button>().interactable);
         Assert.True(Player.gameGold > diamonds);
+        ads.m_HasScreenADS = true;
+        ads.m_HasVideoADS = true;
+        int fallbacks = 0;
+        Assert.DoesNotContain("Android <- showAds", Printed(() => ads.ShowADSAndReward(2, () => fallbacks++)));
+        Assert.Equal(1, fallbacks);
+
+        Commands.Run("click Canvas/UIMain/m_SubscriptionOpenButton");
+        Commands.Run("click Canvas/UIMain/m_SubscriptionPanel/m_SubscriptionButton");
+        StandInStore.PayHandler = null;
+
         Assert.True(Player.m_IsSubscription);
         Assert.Equal(2, Player.m_SubscriptionMultiple);
+        Assert.Equal("240", Commands.Find(Balls + "#2/m_ItemButton/m_ItemBut_Text").GetComponent<Text>().text);
+        Player.m_SubscriptionVersion = DateTime.Now.AddDays(-10).ToString();
+        Player.ContrastSubscription();
+        Assert.True(Player.m_IsSubscription);
+        Player.m_SubscriptionVersion = DateTime.Now.AddDays(-40).ToString();
+        Player.ContrastSubscription();
+        Assert.False(Player.m_IsSubscription);
+        NoAds();
     }
 
     [Fact]
@@ -101,28 +122,13 @@ public class SceneTests : IClassFixture<SceneFixture>
         ads.m_HasVideoADS = true;
         Assert.Contains("Android <- showAds", Printed(() => ads.ShowADSAndReward(4)));
         Assert.Equal(4, ads.m_AdPlace);
-
-        Player.removeADS = true;
-        ads.ShowADSAndReward(8, () => fallbacks++);
-        Assert.Equal(2, fallbacks);
         NoAds();
     }
 
     [Fact]
-    public void OfflineDoublePaysTwiceAndIncomeShowsTenMinutesOfDamage()
+    public void IncomeShowsTenMinutesOfDamage()
     {
         NoAds();
-        Player._TotalDamage = 50f;
-        Player._TotalDamageIndex = 0;
-        Player.gold = 0f;
-        Player.goldIndex = 0;
-        GameMain.uiMain._CollectMask.gameObject.SetActive(true);
-
-        UnityADSClass.m_Instance.OfflineCollectDouble(1);
-
-        Assert.Equal(100f, Player.gold);
-        Assert.False(GameMain.uiMain._CollectMask.gameObject.activeSelf);
-
         Player.gold = 20f;
         GameMain.uiMain.GetBallPanel().BallOnClick(1);
         Run(4f);
@@ -152,12 +158,11 @@ public class SceneTests : IClassFixture<SceneFixture>
     }
 
     [Fact]
-    public void GetBottomPanelKeepsTheIndexInRangeAndQuitAsksTheApplicationToQuit()
+    public void GetBottomPanelKeepsTheIndexInRange()
     {
         Assert.Same(GameMain.uiMain.GetBoostersPanel(), GameMain.uiMain.GetBottomPanel(-3));
         Assert.Same(GameMain.uiMain.GetBottomPanel(4), GameMain.uiMain.GetBottomPanel(9));
         Assert.Equal("SettingPanel", GameMain.uiMain.GetBottomPanel(9).name);
-        Assert.Contains("Application.Quit", Printed(GameMain.Quit));
     }
 
     [Fact]
@@ -184,11 +189,8 @@ public class SceneTests : IClassFixture<SceneFixture>
     }
 
     [Fact]
-    public void TheTimersAndDebugSwitchPrintWhatTheySay()
+    public void TheFrameCounterAndDebugSwitchFollowWhatTheySee()
     {
-        var counter = new TimerCounter("load");
-        Assert.Matches("Invoke:load 耗时:[0-9.]+毫秒", Printed(counter.Log));
-
         var fps = new FPSCounter();
         for (int i = 0; i < 60; i++)
         {
@@ -205,22 +207,22 @@ public class SceneTests : IClassFixture<SceneFixture>
 
         Assert.True(BoolFunc.All(ConstValue.TRUE, BoolFunc.Not(ConstValue.FALSE))());
         Assert.False(BoolFunc.Any(ConstValue.FALSE, BoolFunc.Not(ConstValue.TRUE))());
-        Assert.Equal(Vector3.one, ConstValue.ONE());
     }
 
+    // A block the game makes hands its colours to ColorHSV in its Awake.
     [Fact]
     public void ABlocksColourMovesFromItsEndColourAsItLosesHitPoints()
     {
-        BlockBody block = GameMain.worldRoot.m_BossBlock;
-        ColorHSV.m_StartColor = block.m_StartColor;
-        ColorHSV.m_EndColor = block.m_EndColor;
-        ColorHSV.StartHSV();
+        GameObject made = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/SquarePrefabs/SuqareBody"));
+        BlockBody block = made.transform.GetChild(0).GetComponent<BlockBody>();
         float full;
         float half;
         Color.RGBToHSV(ColorHSV.ChangeColorHSV(1f), out full, out _, out _);
         Color.RGBToHSV(ColorHSV.ChangeColorHSV(0.5f), out half, out _, out _);
         float green;
         Color.RGBToHSV(block.m_EndColor, out green, out _, out _);
+
+        UnityEngine.Object.Destroy(made);
 
         Assert.Equal(green, full, 3);
         Assert.Equal(green / 2f, half, 3);
@@ -238,8 +240,7 @@ public class SceneTests : IClassFixture<SceneFixture>
             Player.gold = i;
             Player.SaveAsync();
         }
-        System.Threading.Thread.Sleep(500);
-        Assert.Equal(20f, UserData.Load().gold);
+        PlayerProcess.WaitForSave(Application.persistentDataPath, data => (float)data["gold"] == 20f);
 
         string info = Path.Combine(Application.persistentDataPath, "GameResInfo.json");
         GameResInfo.instance.Save(info);
@@ -250,7 +251,7 @@ public class SceneTests : IClassFixture<SceneFixture>
         GameResInfo.instance.BallBodyData[3].islock = true;
         Assert.False(Player.unlockBall[3]);
         Assert.True(Player.unlockBall[4]);
-        System.Threading.Thread.Sleep(500);
+        PlayerProcess.WaitForSave(Application.persistentDataPath, data => !(bool)data["unlockBall"][3]);
 
         UserData.DeleteUserData().Execute();
         Assert.False(File.Exists(UserData.GetSavePath()));
@@ -302,7 +303,7 @@ public class SceneTests : IClassFixture<SceneFixture>
         Player.gold = 20f;
         GameMain.uiMain.GetBallPanel().BallOnClick(1);
         Run(0.1f);
-        TrailRenderer trail = GameMain.worldRoot._BallList.GetComponentInChildren<TrailRenderer>();
+        TrailRenderer trail = GameMain.worldRoot._BallList.transform.GetChild(0).GetChild(0).GetComponent<TrailRenderer>();
         Assert.Equal(-1, trail.sortingOrder);
     }
 

@@ -200,19 +200,6 @@ public class TabsTests
     }
 
     [Fact]
-    public void ASubscriptionTakesTwentyPercentOffBallCosts()
-    {
-        string save = SaveWith(data =>
-        {
-            data["m_IsSubscription"] = true;
-            data["m_SubscriptionVersion"] = Now;
-        });
-        string output = PlayerProcess.Run(save, "screen " + Balls + "#2/m_ItemButton", "quit");
-
-        Assert.Contains(Balls + "#2/m_ItemButton/m_ItemBut_Text \"240\"", output);
-    }
-
-    [Fact]
     public void TheSupplyTankHoldsAtMostFiveStars()
     {
         string save = SaveWith(data =>
