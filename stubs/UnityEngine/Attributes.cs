@@ -40,11 +40,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponentAttribute : Attribute
     {
-        public Type m_Type0;
-
         public RequireComponentAttribute(Type requiredComponent)
         {
-            m_Type0 = requiredComponent;
         }
     }
 

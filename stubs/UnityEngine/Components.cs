@@ -115,7 +115,6 @@ namespace UnityEngine
         [SerializeField] private MinMaxCurve m_StartSize = 1f;
         [SerializeField] private MinMaxCurve m_StartSpeed = 5f;
         [SerializeField] private float m_VelocityXMultiplier = 1f;
-        private bool m_IsPlaying;
 
         public MainModule main
         {
@@ -127,19 +126,8 @@ namespace UnityEngine
             get { return new VelocityOverLifetimeModule(this); }
         }
 
-        public bool isPlaying
-        {
-            get { return m_IsPlaying; }
-        }
-
         public void Play()
         {
-            m_IsPlaying = true;
-        }
-
-        public void Stop()
-        {
-            m_IsPlaying = false;
         }
     }
 

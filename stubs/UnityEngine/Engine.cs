@@ -435,11 +435,6 @@ namespace UnityEngine
             s_Invokes.Add(new PendingInvoke { target = target, method = method, time = Time.time + time });
         }
 
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            s_Invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
-        }
-
         static void RunInvokes()
         {
             List<PendingInvoke> due = s_Invokes.FindAll(i => i.time <= Time.time);

@@ -17,9 +17,7 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
-
-        internal Vector2 Center => transform.position + (Vector3)Vector2.Scale(offset, transform.LossyScale);
+        internal Vector2 Center => transform.position;
         internal bool Usable => isActiveAndEnabled;
 
         // The point of this collider's outline nearest to p (a circle gives p itself when inside),
@@ -74,9 +72,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public Transform transform => collider == null ? null : collider.transform;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -181,7 +177,7 @@ namespace UnityEngine
                     collider.Closest(origin, out bool inside);
                     if (inside)
                     {
-                        return new RaycastHit2D { collider = collider, point = origin };
+                        return new RaycastHit2D { collider = collider };
                     }
                 }
             }

@@ -54,7 +54,7 @@ namespace UnityEngine
 
     public enum NetworkReachability
     {
-        NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork
+        NotReachable, ReachableViaLocalAreaNetwork
     }
 
     public static class Application
@@ -257,8 +257,6 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(prefs));
         }
 
-        public static int GetInt(string key, int defaultValue = 0) => Read().TryGetValue(key, out int value) ? value : defaultValue;
-
         public static void SetInt(string key, int value)
         {
             var prefs = Read();
@@ -266,19 +264,16 @@ namespace UnityEngine
             Write(prefs);
         }
 
-        public static bool HasKey(string key) => Read().ContainsKey(key);
-
         public static void DeleteAll() => Write(new Dictionary<string, int>());
     }
 
     public enum TouchPhase
     {
-        Began, Moved, Stationary, Ended, Canceled
+        Began, Stationary, Ended
     }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -303,7 +298,6 @@ namespace UnityEngine
     {
         static readonly List<Camera> s_Cameras = new List<Camera>();
         public float orthographicSize = 5f;
-        public bool orthographic = true;
 
         public Camera()
         {
