@@ -20,7 +20,7 @@ public class PlayTests
     static string Part(string output, int command) => ("\n" + output).Split("\n> ")[command];
 
     static System.Collections.Generic.Dictionary<string, float> Blocks(string part) =>
-        part.Split('\n').Where(l => l.Contains("_HPText")).ToDictionary(l => l.Split(' ')[0], Number);
+        part.Split('\n').Where(l => Regex.IsMatch(l, "_HPText \"[0-9]")).ToDictionary(l => l.Split(' ')[0], Number);
 
     static float HitPoints(string part) => part.Split('\n').Where(l => l.Contains("_HPText")).Sum(Number);
 

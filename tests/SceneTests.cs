@@ -213,7 +213,7 @@ public class SceneTests : IClassFixture<SceneFixture>
     [Fact]
     public void ABlocksColourMovesFromItsEndColourAsItLosesHitPoints()
     {
-        GameObject made = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/SquarePrefabs/SuqareBody"));
+        GameObject made = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/SquarePrefabs/SuqareBody"), Vector3.zero, Quaternion.identity);
         BlockBody block = made.transform.GetChild(0).GetComponent<BlockBody>();
         float full;
         float half;
