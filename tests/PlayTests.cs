@@ -22,7 +22,7 @@ public class PlayTests
     static System.Collections.Generic.Dictionary<string, float> Blocks(string part) =>
         part.Split('\n').Where(l => Regex.IsMatch(l, "_HPText \"[0-9]")).ToDictionary(l => l.Split(' ')[0], Number);
 
-    static float HitPoints(string part) => part.Split('\n').Where(l => l.Contains("_HPText")).Sum(Number);
+    static float HitPoints(string part) => Blocks(part).Values.Sum();
 
     static JObject Save(string save) => PlayerProcess.ReadSave(save);
 

@@ -1,8 +1,5 @@
 // Rules the jobs rest on, through the game's own code in this process.
-using System.Collections.Generic;
-using GameBasic;
 using GameBasic.IO;
-using UnityEngine;
 using Xunit;
 
 public class CvsDataTests
