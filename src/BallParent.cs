@@ -81,8 +81,7 @@ public class BallParent : MonoBehaviour
         if (_RigidBody == null)
             _RigidBody = GetComponent<Rigidbody2D>();
 
-        _CCollider = null;
-        if (_CCollider)
+        if (_CCollider == null)
             _CCollider = GetComponent<CircleCollider2D>();
 
         if (_Sprite == null)

@@ -112,6 +112,9 @@ public class GameMain : MonoBehaviour
 
     private bool m_OpenCollectPanel;
 
+    // When StartOpenCollectPanel last counted the time away.
+    private DateTime m_CountedTime;
+
     public int m_RewardBlockDelay;
 
     private UserData userdata;
@@ -140,7 +143,7 @@ public class GameMain : MonoBehaviour
                 }
 
             }
-            else if (userdata.unlockBigBall[1] == false && userdata.level >= 31)
+            if (userdata.unlockBigBall[1] == false && userdata.level >= 31)
             {
                 return true;
             }
@@ -929,7 +932,7 @@ public class GameMain : MonoBehaviour
 
             if (!uiMain.m_GainTipsRed.activeSelf)
             {
-                uiMain.m_GainTipsRed.SetActive(false);
+                uiMain.m_GainTipsRed.SetActive(true);
                 uiMain.GetBoostersPanel().m_Income.m_ItemButton.interactable = UnityADSClass.m_Instance.m_HasVideoADS;
                 uiMain.GetBoostersPanel().m_Income.m_ItemBut_Text.text = GetGameLanguageText("Boost");
                 uiMain.GetBoostersPanel().m_Income.m_ItemBut_Text.color = uiMain.GetBoostersPanel().m_Income.m_TextColor;
@@ -1147,6 +1150,10 @@ public class GameMain : MonoBehaviour
         }
 
         TimeSpan ts = DateTime.Now - Convert.ToDateTime(userdata.version);
+        // Time that an earlier call (Start, or an earlier return of focus) counted is not counted again.
+        if (DateTime.Now - m_CountedTime < ts)
+            ts = DateTime.Now - m_CountedTime;
+        m_CountedTime = DateTime.Now;
 
         float offlineTime;
         if (ts.TotalSeconds >= 172800)

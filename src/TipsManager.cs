@@ -80,8 +80,8 @@ public class TipsManager : MonoBehaviour
                 m_AnimFangQuan1.SetActive(false);
 
             }
-            // The alternate animation only starts when some animation is already playing.
-            if (m_TipsAnim.isPlaying)
+            // The alternate animation starts unless it is already playing.
+            if (!m_TipsAnim.IsPlaying("TipsAnimation_1"))
             {
                 m_TipsAnim.Play("TipsAnimation_1");
 

@@ -223,9 +223,12 @@ public class UIBottomPanel : MonoBehaviour {
                             nowitem.m_ItemBut_LevelUpImage.rectTransform.sizeDelta = ( userdata.currentfreeCount <= 0 ) ? ( new Vector2( 80f, 80f ) ) : ( new Vector2( 65f, 80f ) );
                             nowitem.m_ItemBut_LevelUpImage.rectTransform.anchoredPosition = ( userdata.currentfreeCount <= 0 ) ? ( new Vector2( -95f, 5f ) ) : ( new Vector2( -95f, 0f ) );
                             nowitem.m_ItemBut_Text.text = ( userdata.currentfreeCount <= 0 ) ? ( GameMain.instance.FloatInHMS( userdata.freeRefreshTime ) ) : ( userdata.currentfreeCount + "/" + userdata.freeCount );
+                            nowitem.m_ItemButton.interactable = ( userdata.currentfreeCount <= 0 ) ? ( false ) : UnityADSClass.m_Instance.m_HasVideoADS;
                             m_FreeGameGoldItem = nowitem;
                         }
-                        nowitem.m_ItemButton.interactable = UnityADSClass.m_Instance.m_HasVideoADS;
+                        if ( i < 2 ) {
+                            nowitem.m_ItemButton.interactable = UnityADSClass.m_Instance.m_HasVideoADS;
+                        }
                     } else {
                         nowitem.m_ItemBut_Text.text = GameResInfo.instance.ShopInfo[i + 3].price.ToString();
                         if ( i > 3 && i < 7 ) {
@@ -846,8 +849,8 @@ public class UIBottomPanel : MonoBehaviour {
             switch ( _ID ) {
             case 0:
                 m_ItemList[i]._ItemNameText.text = GetBoostersName( i );
-                if ( i < 3 ) {
-                    m_ItemList[i].m_ItemBut_Text.text = GameMain.instance.GetGameLanguageText( userdata.SpeedDoubleTime > 0 ? "Extend" : "Boost" );
+                if ( i < 3 && ( i < 2 || userdata.m_InComeDelay <= 0 ) ) {
+                    m_ItemList[i].m_ItemBut_Text.text = GameMain.instance.GetGameLanguageText( ( i == 0 ? userdata.AutoATKTime : ( i == 1 ? userdata.PowerDoubleTime : 0 ) ) > 0 ? "Extend" : "Boost" );
                 }
                 if ( i > 3 && i < 7 ) {
                     m_ItemList[i]._ItemDamageText.text = GameMain.instance.GetGameLanguageText( "Permanent" );

@@ -397,7 +397,7 @@ public class UIBottomPanelItem : MonoBehaviour
             // 效果
             if (m_IsDownEffect)
             {
-                if (_TypeID == 4 && _ItemID == 2)
+                if (_TypeID == 4 && _ItemID == 0)
                 {
                     _DropDown.transform.localScale = Vector3.Lerp(m_ItemButton.transform.localScale, Vector3.one, m_Timer.Completion);
                 }

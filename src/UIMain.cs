@@ -539,6 +539,8 @@ public class UIMain : MonoBehaviour {
                 m_MultipleText.text = "x" + ((userdata.currentMultiple + userdata.m_SubscriptionMultiple + userdata.temporaryMultiple) * userdata.TurntablePower);
             }
             m_MultipleATK.text = GameMain.instance.GetGameLanguageText("MultipleText");
+        }else {
+            m_MultiplePanel.gameObject.SetActive(false);
         }
     }
 

@@ -32,16 +32,16 @@ public class UnityADSClass : MonoBehaviour
 
     public void MessageToAndroid(string name, object[] message)
     {
-        AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        obj_Activity.Call(name, message);
+        using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+            obj_Activity.Call(name, message);
     }
 
     public void MessageToAndroid(string name, string message)
     {
-        AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        obj_Activity.Call(name, message);
+        using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+            obj_Activity.Call(name, message);
         
     }
     public void ShowADS(int adType, int adPlace)
@@ -50,8 +50,13 @@ public class UnityADSClass : MonoBehaviour
         {
             UserData.instance.m_PlayADSCount++;
         }
-        m_AdPlace = adPlace;
-        m_ADSPlaying = true;
+        // A banner shows beside the game: its place is where it shows, not a reward's, and it
+        // does not take the player away.
+        if (adType != 0)
+        {
+            m_AdPlace = adPlace;
+            m_ADSPlaying = true;
+        }
         switch (adType)
         {
             case 0:
@@ -342,7 +347,8 @@ public class UnityADSClass : MonoBehaviour
                     OfflineCollect(adType, reward);
                     break;
                 case 3:
-                    OfflineCollectDouble(1);
+                    if (reward != 0)
+                        OfflineCollectDouble(1);
                     break;
                 case 4:
                 case 5:
@@ -657,6 +663,8 @@ public class UnityADSClass : MonoBehaviour
         incomeDamageIndex = MathfExpand.GetIndex(incomeDamage, incomeDamageIndex);
         incomeDamage = MathfExpand.AsFloat(incomeDamage);
         GameMain.uiMain.LerpChangeGold(UserData.instance.gold, UserData.instance.goldIndex, incomeDamage, incomeDamageIndex, 3);
+        UserData.instance.gold = MathfExpand.ADD(UserData.instance.gold, UserData.instance.goldIndex, incomeDamage, incomeDamageIndex);
+        UserData.instance.goldIndex = MathfExpand.ADDIndex;
         GameMain.uiMain.GetBallPanel().NewUpdateBallItemInfo();
         GameMain.uiMain.GetBigBallPanel().NewUpdateBigBallItemInfo();
         GameMain.uiMain.UpdateTopPanelInfo();
@@ -728,7 +736,7 @@ public class UnityADSClass : MonoBehaviour
             if (FailureCallBack != null)
             {
                 FailureCallBack.Invoke();
-                FailureCallBack = null;
+                m_FailureCallBack = null;
             }
         }
         //播放插射广告

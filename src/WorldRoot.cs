@@ -568,7 +568,7 @@ public class WorldRoot : MonoBehaviour
                 {
                     for (int i = 0; i < _CurrentBallList.Count; i++)
                     {
-                        if (_CurrentBallList[i] != null)
+                        if (_CurrentBallList[i] != null && m_BlockBoayLinke.Last != null)
                         {
                             _CurrentBallList[i].TargetShoot(m_BlockBoayLinke.Last.Value.transform.position);
                             if (m_BlockBoayLinke.Last != null && m_BlockBoayLinke.Last.Value._CurrentHP == 0)

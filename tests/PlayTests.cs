@@ -93,18 +93,19 @@ public class PlayTests
         data["AutoATKTime"] = autoAttack;
     });
 
+    // Focus coming back after the start does not count the same time away again.
     [Fact]
     public void TimeAwayOpensTheCollectPanelAndRunsTimersDown()
     {
         string save = SaveAway(3, 20000f);
 
-        string output = PlayerProcess.Run(save, "wait 3", "screen Canvas/UIMain/_CollectMask", "screen Canvas/UIMain/_AssetsText",
+        string output = PlayerProcess.Run(save, "wait 3", "focus on", "screen Canvas/UIMain/_CollectMask", "screen Canvas/UIMain/_AssetsText",
             "click Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_CollectButton", "wait 4", "screen Canvas/UIMain/_AssetsText", "quit");
 
         float earned = Number(PlayerProcess.Shown(output, "Canvas/UIMain/_CollectMask/m_GoldCollectPanel/_GoldText"));
         Assert.True(earned > 0f);
-        Assert.Contains("Canvas/UIMain/_AssetsText \"0\"", Part(output, 3));
-        Assert.DoesNotContain("Canvas/UIMain/_AssetsText \"0\"", Part(output, 6));
+        Assert.Contains("Canvas/UIMain/_AssetsText \"0\"", Part(output, 4));
+        Assert.DoesNotContain("Canvas/UIMain/_AssetsText \"0\"", Part(output, 7));
         Assert.InRange((float)Save(save)["AutoATKTime"], 9000f, 9300f);
     }
 

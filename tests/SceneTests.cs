@@ -122,6 +122,23 @@ public class SceneTests : IClassFixture<SceneFixture>
         ads.m_HasVideoADS = true;
         Assert.Contains("Android <- showAds", Printed(() => ads.ShowADSAndReward(4)));
         Assert.Equal(4, ads.m_AdPlace);
+        // A banner that loads during the video does not take the reward's place, and one that
+        // shows later does not count as an ad that takes the player away (which hides the next
+        // offline earnings).
+        Player.AutoATKTime = 0f;
+        ads.receivedAdMsg("{\"msgType\":0,\"adType\":0,\"hasAd\":1}");
+        ads.receivedAdMsg("{\"msgType\":1,\"adType\":2,\"reward\":1}");
+        Assert.True(Player.AutoATKTime > 0f);
+        Player.AutoATKTime = 0f;
+        ads.receivedAdMsg("{\"msgType\":0,\"adType\":0,\"hasAd\":1}");
+        Assert.False(ads.m_ADSPlaying);
+
+        // A video for the doubled offline gold that is closed early pays nothing.
+        Player._TotalDamage = 100f;
+        ads.m_HasVideoADS = true;
+        ads.ShowADSAndReward(3);
+        ads.receivedAdMsg("{\"msgType\":1,\"adType\":2,\"reward\":0}");
+        Assert.Equal(100f, Player.gold);
         NoAds();
     }
 
@@ -132,10 +149,50 @@ public class SceneTests : IClassFixture<SceneFixture>
         Player.gold = 20f;
         GameMain.uiMain.GetBallPanel().BallOnClick(1);
         Run(4f);
+        float gold = Player.gold;
+        int goldIndex = Player.goldIndex;
         UnityADSClass.m_Instance.GetIncome(1);
         Engine.Frame();
         Assert.StartsWith("+", GameMain.uiMain._GoldTipsText.text);
         Assert.NotEqual("+0", GameMain.uiMain._GoldTipsText.text);
+        Assert.False(MathfExpand.Compare(gold, goldIndex, Player.gold, Player.goldIndex));
+    }
+
+    // A boosters panel built while a video is ready keeps fast cash off during its cooldown and
+    // free diamonds off when none are left.
+    [Fact]
+    public void ABoostersPanelBuiltWithAVideoReadyKeepsSpentBoostersOff()
+    {
+        NoAds();
+        UnityADSClass.m_Instance.m_HasVideoADS = true;
+        Player.m_InComeDelay = 100f;
+        int free = Player.currentfreeCount;
+        Player.currentfreeCount = 0;
+        UIBottomPanel panel = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/BottomPanel"), GameMain.uiMain._BottomContent.transform).GetComponent<UIBottomPanel>();
+        Engine.Frame();
+
+        Assert.True(panel.m_AutoATKItem.m_ItemButton.interactable);
+        Assert.False(panel.m_Income.m_ItemButton.interactable);
+        Assert.False(panel.m_FreeGameGoldItem.m_ItemButton.interactable);
+        UnityEngine.Object.Destroy(panel.gameObject);
+        Player.m_InComeDelay = 0f;
+        Player.currentfreeCount = free;
+        NoAds();
+    }
+
+    // A tap on a block that has no hit points left turns every ball without an error.
+    [Fact]
+    public void ATapOnABlockWithNoHitPointsLeftTurnsEveryBall()
+    {
+        Player.gold = 1000f;
+        GameMain.uiMain.GetBallPanel().BallOnClick(1);
+        GameMain.uiMain.GetBallPanel().BallOnClick(2);
+        Run(1f);
+        BlockBody block = GameMain.worldRoot._squareParent.Find(b => b.gameObject.activeInHierarchy) ?? GameMain.worldRoot.m_BossBlock;
+        block._CurrentHP = 0f;
+        Vector3 pixel = Camera.main.WorldToScreenPoint(block.transform.position);
+
+        Assert.DoesNotContain("Exception", Printed(() => Commands.Run("touch " + (int)pixel.x + " " + (int)pixel.y)));
     }
 
     [Fact]
@@ -176,6 +233,16 @@ public class SceneTests : IClassFixture<SceneFixture>
         scheduler.Schedule(() => second++, 0.5f, "a");
         scheduler.Schedule(() => removed++, 0.5f, "b");
         scheduler.UnSchedule("b");
+        int repeats = 0;
+        Action repeat = null;
+        repeat = () =>
+        {
+            if (++repeats < 3)
+            {
+                scheduler.Schedule(repeat, 0.1f, "c");
+            }
+        };
+        scheduler.Schedule(repeat, 0.1f, "c");
 
         for (int i = 0; i < 29; i++)
         {
@@ -186,6 +253,7 @@ public class SceneTests : IClassFixture<SceneFixture>
         Assert.Equal(0, first);
         Assert.Equal(1, second);
         Assert.Equal(0, removed);
+        Assert.Equal(3, repeats);
     }
 
     [Fact]

@@ -37,13 +37,15 @@ namespace LanteVik
                 tempScheduleUnit = mScheduleList[i];
                 if (currLogicLoopIndex >= tempScheduleUnit.endFrameIndex)
                 {
+                    // The unit leaves the list before its callback runs, so a callback that
+                    // schedules again with its own key gets a unit of its own.
+                    mScheduleList.Remove(tempScheduleUnit);
                     if (tempScheduleUnit.callback != null)
                     {
                         // The loop rereads Count on each pass, so a unit that a callback schedules
                         // is also checked in this same pass and fires now if it is already due.
                         tempScheduleUnit.callback();
                     }
-                    mScheduleList.Remove(tempScheduleUnit);
                 }
                 else
                 {

@@ -134,20 +134,28 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         private bool m_IsPlaying;
+        private string m_Clip;
 
         public bool isPlaying
         {
             get { return m_IsPlaying; }
         }
 
+        public bool IsPlaying(string name)
+        {
+            return m_IsPlaying && m_Clip == name;
+        }
+
         public void Play()
         {
             m_IsPlaying = true;
+            m_Clip = null;
         }
 
         public void Play(string animation)
         {
             m_IsPlaying = true;
+            m_Clip = animation;
         }
 
         public void Stop()

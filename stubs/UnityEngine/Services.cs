@@ -327,7 +327,7 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         readonly string m_ClassName;
 
@@ -344,6 +344,11 @@ namespace UnityEngine
         public T GetStatic<T>(string fieldName) where T : AndroidJavaObject
         {
             return (T)new AndroidJavaObject(m_ClassName + "." + fieldName);
+        }
+
+        // No Java reference is held here, so there is nothing to release.
+        public void Dispose()
+        {
         }
     }
 
