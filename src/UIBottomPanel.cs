@@ -849,8 +849,11 @@ public class UIBottomPanel : MonoBehaviour {
             switch ( _ID ) {
             case 0:
                 m_ItemList[i]._ItemNameText.text = GetBoostersName( i );
-                if ( i < 3 && ( i < 2 || userdata.m_InComeDelay <= 0 ) ) {
-                    m_ItemList[i].m_ItemBut_Text.text = GameMain.instance.GetGameLanguageText( ( i == 0 ? userdata.AutoATKTime : ( i == 1 ? userdata.PowerDoubleTime : 0 ) ) > 0 ? "Extend" : "Boost" );
+                if ( i < 2 ) {
+                    m_ItemList[i].m_ItemBut_Text.text = GameMain.instance.GetGameLanguageText( ( i == 0 ? userdata.AutoATKTime : userdata.PowerDoubleTime ) > 0 ? "Extend" : "Boost" );
+                }
+                if ( i == 2 && userdata.m_InComeDelay <= 0 ) {
+                    m_ItemList[i].m_ItemBut_Text.text = GameMain.instance.GetGameLanguageText( "Boost" );
                 }
                 if ( i > 3 && i < 7 ) {
                     m_ItemList[i]._ItemDamageText.text = GameMain.instance.GetGameLanguageText( "Permanent" );
