@@ -1,4 +1,4 @@
-// Job 21 and the paths behind ads and the store: Android's messages through send, the game's
+// The paths behind ads and the store: Android's messages through send, the game's
 // calls to Android, and the store's unpaid answer, through the player.
 using System;
 using System.Globalization;

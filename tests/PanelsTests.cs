@@ -1,4 +1,4 @@
-// Jobs 11 to 20: the panels and pop-ups the game opens, tried through the player.
+// The panels and pop-ups the game opens, tried through the player.
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 2 to 4 and offline earnings: balls and taps damage blocks, levels advance, gold is
+// Balls and taps damage blocks, levels advance, gold is
 // collected, and time away is paid out, through the player.
 using System;
 using System.Globalization;

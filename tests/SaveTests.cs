@@ -1,4 +1,4 @@
-// Jobs 22 and 23: saving and loading, the privacy consent, and the developer panel, through the player.
+// Saving and loading, the privacy consent, and the developer panel, through the player.
 using System;
 using System.Globalization;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 1: the game starts, shows its main screen and tabs, follows the language, and keeps its save.
+// The game starts, shows its main screen and tabs, follows the language, and keeps its save.
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// Jobs 5 to 10: the items of the five bottom tabs, tried through the player.
+// The items of the five bottom tabs, tried through the player.
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
