@@ -81,7 +81,7 @@ public class BallBody : BallParent
 
         _Damage = UserData.instance.currentBallDamage[_BallID];
         _DamageIndex = UserData.instance.currentBallDamageIndex[_BallID];
-        _Cost = (float)UserData.instance.currentBallCost[_BallID];
+        _Cost = UserData.instance.currentBallCost[_BallID];
         _CostIndex = UserData.instance.currentBallCostIndex[_BallID];
 
         // Balls 2–5 at level 1 start from a fixed cost pair, which still gets the 1.1 growth

@@ -460,35 +460,35 @@ public class GameMain : MonoBehaviour
         {
             if (Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified)
             {
-                _CurrentGameLanguage = (GameLanguage)GameLanguage.Cn;
+                _CurrentGameLanguage = GameLanguage.Cn;
             }
             else if (Application.systemLanguage == SystemLanguage.ChineseTraditional)
             {
-                _CurrentGameLanguage = (GameLanguage)GameLanguage.Hk;
+                _CurrentGameLanguage = GameLanguage.Hk;
             }
             else if (Application.systemLanguage == SystemLanguage.Japanese)
             {
-                _CurrentGameLanguage = (GameLanguage)GameLanguage.Jp;
+                _CurrentGameLanguage = GameLanguage.Jp;
             }
             else if (Application.systemLanguage == SystemLanguage.Korean)
             {
-                _CurrentGameLanguage = (GameLanguage)GameLanguage.Kr;
+                _CurrentGameLanguage = GameLanguage.Kr;
             }
             else if (Application.systemLanguage == SystemLanguage.French)
             {
-                _CurrentGameLanguage = (GameLanguage)GameLanguage.FR;
+                _CurrentGameLanguage = GameLanguage.FR;
             }
             else if (Application.systemLanguage == SystemLanguage.German)
             {
-                _CurrentGameLanguage = (GameLanguage)GameLanguage.GE;
+                _CurrentGameLanguage = GameLanguage.GE;
             }
             else if (Application.systemLanguage == SystemLanguage.Spanish)
             {
-                _CurrentGameLanguage = (GameLanguage)GameLanguage.rs;
+                _CurrentGameLanguage = GameLanguage.rs;
             }
             else
             {
-                _CurrentGameLanguage = (GameLanguage)GameLanguage.En;
+                _CurrentGameLanguage = GameLanguage.En;
             }
 
             userdata.currentGameLanguage = (int)_CurrentGameLanguage;

@@ -385,7 +385,7 @@ public class UIBottomPanel : MonoBehaviour {
     #endregion
     #region  PanelUpdateInfo
     public void ReSetContentPos() {
-        float newoffset = ( ( float )GetTypeCount() - ( GameMain.uiMain._BottomPanelBody.rect.width / _ItemWidth ) ) / 2f * _ItemWidth;
+        float newoffset = ( GetTypeCount() - ( GameMain.uiMain._BottomPanelBody.rect.width / _ItemWidth ) ) / 2f * _ItemWidth;
         _Content.anchoredPosition = new Vector2( newoffset, _Content.anchoredPosition.y );
     }
     #endregion

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using GameBasic;
-using UnityEngine.Events;
 
 public class UIBottomPanelItem : MonoBehaviour
 {
@@ -109,15 +108,15 @@ public class UIBottomPanelItem : MonoBehaviour
                     _FreeButton.gameObject.SetActive(false);
 
                     int ADSType = 0;
-                    ADSType = UnityADSClass.m_Instance.ShowVedioOrInteritals(new UnityAction(() =>
+                    ADSType = UnityADSClass.m_Instance.ShowVedioOrInteritals(() =>
                     {
                         BallFreeLevelUp();
                         GameController.instance.GADesignEvent("adlvup_click : ADSType-" + ADSType);
-                    }), null, new UnityAction(() =>
+                    }, null, () =>
                     {
                         BallFreeLevelUp();
                         GameController.instance.GADesignEvent("adlvup_click : ADSType-NoAD");
-                    }));
+                    });
                 }
             });
 
@@ -127,15 +126,15 @@ public class UIBottomPanelItem : MonoBehaviour
                 GameController.instance.GADesignEvent("adunlock_click_behave:" + _ItemID);
 
                 int ADSType = 0;
-                ADSType = UnityADSClass.m_Instance.ShowVedioOrInteritals(new UnityAction(() =>
+                ADSType = UnityADSClass.m_Instance.ShowVedioOrInteritals(() =>
                 {
                     GameController.instance.GADesignEvent("adunlock_click:ADSType-" + ADSType);
                     FreeUnlockBall(_ItemID);
-                }), null, new UnityAction(() =>
+                }, null, () =>
                 {
                     GameController.instance.GADesignEvent("adunlock_click:ADSType-NoAD");
                     FreeUnlockBall(_ItemID);
-                }));
+                });
             });
         }
     }

@@ -939,7 +939,7 @@ public class WorldRoot : MonoBehaviour
         _ClickDamageIndex = MathfExpand.MathfForIndex;
         _ClickCost = _ClickCost * 1.15f;
         _ClickCostIndex = MathfExpand.GetIndex(_ClickCost, _ClickCostIndex);
-        _ClickCost = MathfExpand.AsFloat((float)_ClickCost);
+        _ClickCost = MathfExpand.AsFloat(_ClickCost);
 
         userdata.currentBallLevel[0] = _ClickLevel;
         userdata.currentBallDamage[0] = _ClickDamage;
