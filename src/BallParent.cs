@@ -203,8 +203,7 @@ public class BallParent : MonoBehaviour
             else
             {
                 // Layer 10, and layer-14 objects without NoADSBlock, are treated as BlockBody.
-                BlockBody blockbody = other.transform.GetComponent<BlockBody>();
-                blockbody.HitCast(_damage, _damageindex);
+                other.transform.GetComponent<BlockBody>().HitCast(_damage, _damageindex);
 
                 if (_IsBigBall)
                 {

@@ -1103,9 +1103,7 @@ public class GameMain : MonoBehaviour
         string sstr = seconds < 10 ? "0" + seconds : seconds.ToString();
 
 
-        string time_wk = string.Format("{0}:{1}:{2}", hstr, mstr, sstr);
-
-        return time_wk;
+        return string.Format("{0}:{1}:{2}", hstr, mstr, sstr);
     }
 
     public string FloatInMS(float time)
@@ -1133,9 +1131,7 @@ public class GameMain : MonoBehaviour
         string sstr = seconds < 10 ? "0" + seconds : seconds.ToString();
 
 
-        string time_wk = string.Format("{0}:{1}", mstr, sstr);
-
-        return time_wk;
+        return string.Format("{0}:{1}", mstr, sstr);
     }
 
     public void StartOpenCollectPanel()

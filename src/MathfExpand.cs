@@ -174,7 +174,7 @@ public struct MathfExpand
         }
         else
         {           
-            return num = num * 0.000000001f;
+            return num * 0.000000001f;
         }
         return num;
     }

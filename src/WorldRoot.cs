@@ -277,9 +277,7 @@ public class WorldRoot : MonoBehaviour
                         m_GoldEffectList[i].m_SR.transform.localScale = new Vector2(0.15f, 0.15f);
                     }
                 }
-                float posx;
-                var pos = uimain.pointUL.transform.position;
-                posx = UnityEngine.Random.Range(pos.x, uimain.pointUR.transform.position.x);
+                float posx = UnityEngine.Random.Range(uimain.pointUL.transform.position.x, uimain.pointUR.transform.position.x);
                 m_GoldEffectList[i].transform.position = new Vector2(posx, uimain.pointUL.transform.position.y);
                 m_GoldEffectList[i]._Rig2D.gravityScale = UnityEngine.Random.Range(0.5f, 1.5f);
                 m_GoldEffectList[i]._Rig2D.simulated = true;
