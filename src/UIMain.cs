@@ -416,7 +416,7 @@ public class UIMain : MonoBehaviour {
 
     public UIBottomPanel GetBigBallPanel()
     {
-        return _BottomPanels[2];
+        return _BottomPanels[(int)BottomTogglerType.BigBall];
     }
 
     public UIBottomPanel GetShopPanel()

@@ -54,7 +54,7 @@ public class UISubscriptionPanel : MonoBehaviour
                 {
                     if (UnityADSClass.m_Instance.m_HasBanner)
                     {
-                        UnityADSClass.m_Instance.ShowADS(0, 1);
+                        UnityADSClass.m_Instance.ShowADS(0, Banner_Positon.BOTTOM_CENTER);
                         GameMain.instance.m_BannerAction = null;
                     }
                 }, 5, 5);
@@ -159,7 +159,7 @@ public class UISubscriptionPanel : MonoBehaviour
                     {
                         if (UnityADSClass.m_Instance.m_HasBanner)
                         {
-                            UnityADSClass.m_Instance.ShowADS(0, 1);
+                            UnityADSClass.m_Instance.ShowADS(0, Banner_Positon.BOTTOM_CENTER);
                             GameMain.instance.m_BannerAction = null;
                         }
                     }, 5, 5);

@@ -269,7 +269,7 @@ public class UnityADSClass : MonoBehaviour
                         m_HasBanner = true;
                         if (!UserData.instance.removeADS && !UserData.instance.m_IsSubscription)
                         {
-                            ShowADS(0, 1);
+                            ShowADS(0, Banner_Positon.BOTTOM_CENTER);
                         }
                     }
                     DeBug.LogError("Banner Is Ready? " + m_HasBanner);
