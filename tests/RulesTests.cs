@@ -2,7 +2,7 @@
 using GameBasic.IO;
 using Xunit;
 
-public class CvsDataTests
+public class CsvDataTests
 {
     [System.Serializable]
     public class Row
@@ -15,7 +15,7 @@ public class CvsDataTests
     [Fact]
     public void RowsBecomeTypedObjects()
     {
-        var rows = new CvsData("id,cost,name\r\n1,1.5,Red\r\n2,007\r\n").Parse<Row>().datas;
+        var rows = new CsvData("id,cost,name\r\n1,1.5,Red\r\n2,007\r\n").Parse<Row>().datas;
 
         Assert.Equal(2, rows.Count);
         Assert.Equal(1, rows[0].id);

@@ -1,6 +1,6 @@
 /*
  * Builds the game's configuration singleton at startup. Load reads the JSON settings asset, then
- * turns each comma-separated table asset into a typed list: CvsData converts rows into a JSON
+ * turns each comma-separated table asset into a typed list: CsvData converts rows into a JSON
  * array text that JsonUtility deserializes through the JsonArray wrapper. Init must run before
  * anything reads instance, because InitDic builds its lookup dictionaries from the lists that Load
  * fills. Save writes the object back as JSON, and UpdateUnLockBallData copies ball lock flags into
@@ -67,28 +67,28 @@ public class GameResInfo
         GameResInfo gameResInfo = JsonUtility.FromJson<GameResInfo>(asset.text);
 
         asset = Resources.Load<TextAsset>(RES_BALLBODYDATA_PATH);
-        gameResInfo.BallBodyData = new GameBasic.IO.CvsData(asset.text).Parse<BallBodyData>().datas;
+        gameResInfo.BallBodyData = new GameBasic.IO.CsvData(asset.text).Parse<BallBodyData>().datas;
 
         asset = Resources.Load<TextAsset>(RES_BIGBALLBODYDATA_PATH);
-        gameResInfo.BigBallBodyData = new GameBasic.IO.CvsData(asset.text).Parse<BigBallBodyData>().datas;
+        gameResInfo.BigBallBodyData = new GameBasic.IO.CsvData(asset.text).Parse<BigBallBodyData>().datas;
 
         asset = Resources.Load<TextAsset>(RES_COMPANYDATA_PATH);
-        gameResInfo.CompanyData = new GameBasic.IO.CvsData(asset.text).Parse<CompanyData>().datas;
+        gameResInfo.CompanyData = new GameBasic.IO.CsvData(asset.text).Parse<CompanyData>().datas;
 
         asset = Resources.Load<TextAsset>(RES_GAININFO_PATH);
-        gameResInfo.GainInfo = new GameBasic.IO.CvsData(asset.text).Parse<GainInfo>().datas;
+        gameResInfo.GainInfo = new GameBasic.IO.CsvData(asset.text).Parse<GainInfo>().datas;
 
         asset = Resources.Load<TextAsset>(RES_SHIPINFO_PATH);
-        gameResInfo.ShopInfo = new GameBasic.IO.CvsData(asset.text).Parse<ShopInfo>().datas;
+        gameResInfo.ShopInfo = new GameBasic.IO.CsvData(asset.text).Parse<ShopInfo>().datas;
 
         asset = Resources.Load<TextAsset>(RES_GAMELANGUAGEDATA_PATH);
-        gameResInfo.GameLanguageData = new GameBasic.IO.CvsData(asset.text).Parse<GameLanguageData>().datas;
+        gameResInfo.GameLanguageData = new GameBasic.IO.CsvData(asset.text).Parse<GameLanguageData>().datas;
 
         asset = Resources.Load<TextAsset>(RES_SUBSCRIOTIONDATA_PATH);
-        gameResInfo.SubscriptionData = new GameBasic.IO.CvsData(asset.text).Parse<SubscriptionData>().datas;
+        gameResInfo.SubscriptionData = new GameBasic.IO.CsvData(asset.text).Parse<SubscriptionData>().datas;
 
         asset = Resources.Load<TextAsset>("Supplytank");
-        gameResInfo.SupplyTankData = new GameBasic.IO.CvsData(asset.text).Parse<SupplyTankData>().datas;
+        gameResInfo.SupplyTankData = new GameBasic.IO.CsvData(asset.text).Parse<SupplyTankData>().datas;
         return gameResInfo;
     }
 
@@ -113,12 +113,12 @@ public class GameResInfo
 
 namespace GameBasic.IO
 {
-    public class CvsData
+    public class CsvData
     {
         public string[] columnName;
         public string[][] rows;
 
-        public CvsData(string data)
+        public CsvData(string data)
         {
             // Lines must end in CRLF. The first line holds the column names and each later line is
             // one record.
@@ -134,22 +134,22 @@ namespace GameBasic.IO
 
         public T Parse<T>(int row)
         {
-            return JsonUtility.FromJson<T>(ToJason(row));
+            return JsonUtility.FromJson<T>(ToJson(row));
         }
 
         public JsonArray<T> Parse<T>()
         {
-            return JsonUtility.FromJson<JsonArray<T>>(ToJason());
+            return JsonUtility.FromJson<JsonArray<T>>(ToJson());
         }
 
-        public string ToJason(int row)
+        public string ToJson(int row)
         {
             StringBuilder sb = new StringBuilder();
             ParseRow(sb, row);
             return sb.ToString();
         }
 
-        public string ToJason()
+        public string ToJson()
         {
             StringBuilder sb = new StringBuilder();
             // Wraps the rows as {"datas":[...]} because JsonUtility cannot read a top-level array;
