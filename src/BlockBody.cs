@@ -217,14 +217,14 @@ public class BlockBody : BlockParent
         int rand = UnityEngine.Random.Range(1,101);
         if (rand <= 20)
         {
-            RandomRewardBlock b = GameMain.worldRoot.m_RewardBlock;
+            RandomRewardBlock rewardBlock = GameMain.worldRoot.m_RewardBlock;
             // This needs 3 to 12 live blocks and a reward block that is ready and not in use.
             if (GameMain.worldRoot.GetLifeBlockCount() > 2 
                 && GameMain.worldRoot.GetLifeBlockCount() < 13
-                && b.m_IsReady
-                && !b.m_IsUser)
+                && rewardBlock.m_IsReady
+                && !rewardBlock.m_IsUser)
             {
-                b.OpenRewardBlock(transform.position);
+                rewardBlock.OpenRewardBlock(transform.position);
             }
         }           
     }

@@ -642,7 +642,7 @@ public class GameMain : MonoBehaviour
 
     private void Update()
     {
-        OnLocalLoop();
+        OnLogicLoop();
         mLogicLoopIndex++;
 
         if (m_MainTimeAction != null)
@@ -1410,9 +1410,9 @@ public class GameMain : MonoBehaviour
         return price;
     }
 
-    private void OnLocalLoop()
+    private void OnLogicLoop()
     {
-        mLogicScheduler.OnLoginLoop(mLogicLoopIndex);
+        mLogicScheduler.OnLogicLoop(mLogicLoopIndex);
     }
 
     public void CurrengGoldSaveInUserData(int doubel = 1)

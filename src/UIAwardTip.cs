@@ -181,9 +181,9 @@ public class UIAwardTip : MonoBehaviour
             else if (multiple == 2)
             {
                 GameController.instance.GADesignEvent("click_main_collectGold_double_behave");
-                var m_ADSType = 0;
-                m_ADSType = UnityADSClass.m_Instance.ShowVedioOrInteritals(delegate {
-                    GameController.instance.GADesignEvent("click_main_collectGold_double : ADSType-" + m_ADSType);
+                var adsType = 0;
+                adsType = UnityADSClass.m_Instance.ShowVedioOrInteritals(delegate {
+                    GameController.instance.GADesignEvent("click_main_collectGold_double : ADSType-" + adsType);
                     GetCurrentGold(multiple);
                 }, null, delegate {
                     GameController.instance.GADesignEvent("click_main_collectGold_double : ADSType-NoAD");
@@ -226,9 +226,9 @@ public class UIAwardTip : MonoBehaviour
             else if (multiple == 2)
             {
                 GameController.instance.GADesignEvent("event_speed_double_behave");
-                var m_ADSType = 0;
-                m_ADSType = UnityADSClass.m_Instance.ShowVedioOrInteritals(delegate {
-                    GameController.instance.GADesignEvent("event_speed_double : ADSType-" + m_ADSType);
+                var adsType = 0;
+                adsType = UnityADSClass.m_Instance.ShowVedioOrInteritals(delegate {
+                    GameController.instance.GADesignEvent("event_speed_double : ADSType-" + adsType);
                     GetSpeed(multiple);
                 }, null, delegate {
                     GameController.instance.GADesignEvent("event_speed_double : ADSType-NoAD");
@@ -268,9 +268,9 @@ public class UIAwardTip : MonoBehaviour
             else if (multiple == 2)
             {
                 GameController.instance.GADesignEvent("event_diamond_double_behave");
-                var m_ADSType = 0;
-                m_ADSType = UnityADSClass.m_Instance.ShowVedioOrInteritals(delegate {
-                    GameController.instance.GADesignEvent("event_diamond_double : ADSType-"+ m_ADSType);
+                var adsType = 0;
+                adsType = UnityADSClass.m_Instance.ShowVedioOrInteritals(delegate {
+                    GameController.instance.GADesignEvent("event_diamond_double : ADSType-"+ adsType);
                     GetDiamond(multiple);
                 }, null, delegate {
                     GameController.instance.GADesignEvent("event_diamond_double : ADSType-NoAD");

@@ -435,16 +435,16 @@ public class UIBottomPanel : MonoBehaviour {
                     GameController.instance.GADesignEvent( "click_fastcash : ADSType-2", -1 );
                     userdata.m_InComeDelay = 1800f;
                     GameMain.worldRoot.StartGoldEffectOBJ( 50, Vector2.zero, GameMain.uiMain._AssetsImage.transform.position, true );
-                    float num = GameMain.worldRoot.StatisticsBallDamage() * 2 * 60 * 120;
-                    int index2 = GameMain.worldRoot.totalDamageIndex;
-                    index2 = MathfExpand.GetIndex( num, index2 );
-                    num = MathfExpand.AsFloat( num );
-                    if ( MathfExpand.Compare( 2, 2, num, index2 ) ) {
-                        num = 2f;
-                        index2 = 2;
+                    float gold = GameMain.worldRoot.StatisticsBallDamage() * 2 * 60 * 120;
+                    int goldIndex = GameMain.worldRoot.totalDamageIndex;
+                    goldIndex = MathfExpand.GetIndex( gold, goldIndex );
+                    gold = MathfExpand.AsFloat( gold );
+                    if ( MathfExpand.Compare( 2, 2, gold, goldIndex ) ) {
+                        gold = 2f;
+                        goldIndex = 2;
                     }
-                    GameMain.uiMain.LerpChangeGold( userdata.gold, userdata.goldIndex, num, index2 );
-                    userdata.gold = MathfExpand.ADD( userdata.gold, userdata.goldIndex, num, index2 );
+                    GameMain.uiMain.LerpChangeGold( userdata.gold, userdata.goldIndex, gold, goldIndex );
+                    userdata.gold = MathfExpand.ADD( userdata.gold, userdata.goldIndex, gold, goldIndex );
                     userdata.goldIndex = MathfExpand.ADDIndex;
                     GameMain.uiMain.GetBallPanel().NewUpdateBallItemInfo();
                     GameMain.uiMain.GetBigBallPanel().NewUpdateBigBallItemInfo();
@@ -454,12 +454,12 @@ public class UIBottomPanel : MonoBehaviour {
                     GameController.instance.GADesignEvent( "click_fastcash : ADSType-2", -1 );
                     userdata.m_InComeDelay = 1800f;
                     GameMain.worldRoot.StartGoldEffectOBJ( 50, Vector2.zero, GameMain.uiMain._AssetsImage.transform.position, true );
-                    float num = GameMain.worldRoot.StatisticsBallDamage() * 2 * 60 * 120;
-                    int index2 = GameMain.worldRoot.totalDamageIndex;
-                    index2 = MathfExpand.GetIndex( num, index2 );
-                    num = MathfExpand.AsFloat( num );
-                    GameMain.uiMain.LerpChangeGold( userdata.gold, userdata.goldIndex, num, index2 );
-                    userdata.gold = MathfExpand.ADD( userdata.gold, userdata.goldIndex, num, index2 );
+                    float gold = GameMain.worldRoot.StatisticsBallDamage() * 2 * 60 * 120;
+                    int goldIndex = GameMain.worldRoot.totalDamageIndex;
+                    goldIndex = MathfExpand.GetIndex( gold, goldIndex );
+                    gold = MathfExpand.AsFloat( gold );
+                    GameMain.uiMain.LerpChangeGold( userdata.gold, userdata.goldIndex, gold, goldIndex );
+                    userdata.gold = MathfExpand.ADD( userdata.gold, userdata.goldIndex, gold, goldIndex );
                     userdata.goldIndex = MathfExpand.ADDIndex;
                     GameMain.uiMain.GetBallPanel().NewUpdateBallItemInfo();
                     GameMain.uiMain.GetBigBallPanel().NewUpdateBigBallItemInfo();
@@ -814,10 +814,10 @@ public class UIBottomPanel : MonoBehaviour {
     #endregion
 
     #region Languege
-    private void DropdownValueChanged( Dropdown change, UIBottomPanelItem changeItem ) {
-        userdata.currentGameLanguage = change.value;
-        GameMain.instance._CurrentGameLanguage = ( GameLanguage )change.value;
-        changeItem._ItemImage.sprite = GetLanguageSprite( change.value );
+    private void DropdownValueChanged( Dropdown dropdown, UIBottomPanelItem item ) {
+        userdata.currentGameLanguage = dropdown.value;
+        GameMain.instance._CurrentGameLanguage = ( GameLanguage )dropdown.value;
+        item._ItemImage.sprite = GetLanguageSprite( dropdown.value );
         GameMain.uiMain.UpdateGameLanguage();
     }
     #endregion

@@ -171,21 +171,21 @@ public class UIBottomPanelItem : MonoBehaviour
     // 開啟免費解鎖球
     public void FreeUnlockBall(int index)
     {
-        BallBody tmp = GameObject.Instantiate(GameMain.instance._BallBody, Vector3.zero, Quaternion.identity);
-        tmp.transform.parent = GameMain.worldRoot._BallList.transform;
-        tmp._Sprite.sprite = GameMain.uiMain.GetBallPanel().GetBallSprite(index);
-        tmp._BallID = index;
-        tmp._Force = GameResInfo.instance.BallBodyData[index].speed;
-        tmp._Damage = GameResInfo.instance.BallBodyData[index].damage;
-        tmp._DamageIndex = GameResInfo.instance.BallBodyData[index].damageindex;
-        tmp._Cost = GameResInfo.instance.BallBodyData[index].cost;
-        tmp._CostIndex = GameResInfo.instance.BallBodyData[index].costindex;
-        tmp.UpdateBallInfo();
-        GameMain.worldRoot._CurrentBallList[index] = tmp;
-        userdata.currentBallDamage[index] = tmp._Damage;
-        userdata.currentBallDamageIndex[index] = tmp._DamageIndex;
-        userdata.currentBallCost[index] = tmp._Cost;
-        userdata.currentBallCostIndex[index] = tmp._CostIndex;
+        BallBody ball = GameObject.Instantiate(GameMain.instance._BallBody, Vector3.zero, Quaternion.identity);
+        ball.transform.parent = GameMain.worldRoot._BallList.transform;
+        ball._Sprite.sprite = GameMain.uiMain.GetBallPanel().GetBallSprite(index);
+        ball._BallID = index;
+        ball._Force = GameResInfo.instance.BallBodyData[index].speed;
+        ball._Damage = GameResInfo.instance.BallBodyData[index].damage;
+        ball._DamageIndex = GameResInfo.instance.BallBodyData[index].damageindex;
+        ball._Cost = GameResInfo.instance.BallBodyData[index].cost;
+        ball._CostIndex = GameResInfo.instance.BallBodyData[index].costindex;
+        ball.UpdateBallInfo();
+        GameMain.worldRoot._CurrentBallList[index] = ball;
+        userdata.currentBallDamage[index] = ball._Damage;
+        userdata.currentBallDamageIndex[index] = ball._DamageIndex;
+        userdata.currentBallCost[index] = ball._Cost;
+        userdata.currentBallCostIndex[index] = ball._CostIndex;
         userdata.unlockBall[index] = false;
 
         m_ItemBut_LevelUpImage.sprite = GameMain.uiMain.GetBallPanel()._LevelUpImage;

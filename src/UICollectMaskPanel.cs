@@ -138,12 +138,12 @@ public class UICollectMaskPanel : MonoBehaviour
         GameController.instance.GADesignEvent("offline_reward_12.27", -1);
     }
 
-    public void SaveGameGoldLerpData(int a, int b, int c)
+    public void SaveGameGoldLerpData(int saveGameGold, int lerpGameGold, int addGameGold)
     {
-        m_SaveGameGold = a;
-        m_LerpGameGold = b;
-        m_AddGameGold = c;
-        m_D_DiamondsText.text = c.ToString("0");
+        m_SaveGameGold = saveGameGold;
+        m_LerpGameGold = lerpGameGold;
+        m_AddGameGold = addGameGold;
+        m_D_DiamondsText.text = addGameGold.ToString("0");
     }
 
     public void OpenPanel(int index = 1)

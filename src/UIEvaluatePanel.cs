@@ -242,12 +242,12 @@ public class UIEvaluatePanel : MonoBehaviour
     }
     private void ImageOffSet(float SoffsetX = 0, float SoffsetY = 0, float DoffsetX = 0, float DoffSetY = 0)
     {
-        Vector2 End1 = m_Text_StarsImagePos;
-        Vector2 End2 = m_Text_DiamondImagePos;
-        End1 = new Vector2(End1.x + SoffsetX, End1.y + SoffsetY);
-        End2 = new Vector2(End2.x + DoffsetX, End2.y + DoffSetY);
-        m_Text_StarsImage.rectTransform.anchoredPosition = End1;
-        m_Text_DiamondImage.rectTransform.anchoredPosition = End2;
+        Vector2 starsImagePos = m_Text_StarsImagePos;
+        Vector2 diamondImagePos = m_Text_DiamondImagePos;
+        starsImagePos = new Vector2(starsImagePos.x + SoffsetX, starsImagePos.y + SoffsetY);
+        diamondImagePos = new Vector2(diamondImagePos.x + DoffsetX, diamondImagePos.y + DoffSetY);
+        m_Text_StarsImage.rectTransform.anchoredPosition = starsImagePos;
+        m_Text_DiamondImage.rectTransform.anchoredPosition = diamondImagePos;
     }
     private void OpenImage(int type = 0)
     {

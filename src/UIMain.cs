@@ -125,7 +125,7 @@ public class UIMain : MonoBehaviour {
     public Transform m_GainToggle;
     public Transform m_GainBuffPoint;
     
-    int[] m_PrestigeTipsBool = {
+    int[] m_PrestigeTipsLevels = {
         30,
         50,
         75,
@@ -298,21 +298,21 @@ public class UIMain : MonoBehaviour {
                 m_TopMask.SetActive(true);
                 m_BottomMask.SetActive(true);
             }
-            UIGuide m_Guide = Instantiate(m_UIGuide, GameController.instance.m_MainCanvas.transform);
-            m_Guide.m_Tips = m_Tips;
-            m_Guide.m_CollectAct = () => {
+            UIGuide guide = Instantiate(m_UIGuide, GameController.instance.m_MainCanvas.transform);
+            guide.m_Tips = m_Tips;
+            guide.m_CollectAct = () => {
                 UnityADSClass.m_Instance.CollectADSReward(1, 1, false);
             };
-            m_Guide.m_LevelUpAct = () => {
+            guide.m_LevelUpAct = () => {
                 GetBallPanel().BallOnClick(1);
                 m_TopMask.SetActive(false);
                 m_BottomMask.SetActive(false);
             };
-            m_Guide.m_GainAct = () => {
+            guide.m_GainAct = () => {
                 _BottomToggle.m_ToogleList[0].isOn = true;
                 GetBoostersPanel().ReSetContentPos();
             };
-            m_Guide.m_BuffAct = () => {
+            guide.m_BuffAct = () => {
                 userdata.PowerDoubleTime += GameResInfo.instance.GainInfo[3].value;
                 userdata.temporaryMultiple = 2;
             };
@@ -324,7 +324,7 @@ public class UIMain : MonoBehaviour {
             return;
         }
         if(userdata.unlockBigBall[userdata.m_PrestigeTipsIndex]) {
-            if(userdata.level>=m_PrestigeTipsBool[userdata.m_PrestigeTipsIndex]) {
+            if(userdata.level>=m_PrestigeTipsLevels[userdata.m_PrestigeTipsIndex]) {
                 if(userdata.m_PrestigeTipsIndex == 0) {
                     if(m_BottomToggleIndex != (int)BottomTogglerType.BigBall) {
                         m_Tips.StartTips(m_PrestigeItem.position, 0);
@@ -388,10 +388,10 @@ public class UIMain : MonoBehaviour {
             _BottomPanels.Clear();
             for(int i=0;i<BOTTOM_PANEL_NAME.Length;i++)
             {
-                UIBottomPanel m_UIBottomPanel=Instantiate(_BottomPanelPrefab,_BottomContent.transform).GetComponent<UIBottomPanel>();
-                m_UIBottomPanel.name=BOTTOM_PANEL_NAME[i];
-                m_UIBottomPanel._ID=i;
-                _BottomPanels.Add(m_UIBottomPanel);
+                UIBottomPanel bottomPanel=Instantiate(_BottomPanelPrefab,_BottomContent.transform).GetComponent<UIBottomPanel>();
+                bottomPanel.name=BOTTOM_PANEL_NAME[i];
+                bottomPanel._ID=i;
+                _BottomPanels.Add(bottomPanel);
             }
         }
     }
@@ -432,7 +432,7 @@ public class UIMain : MonoBehaviour {
     public void OpenBottomPanel(int index) {
         m_BottomToggleIndex = index;
         if(userdata.m_PrestigeTipsIndex < userdata.unlockBigBall.Count && userdata.unlockBigBall[userdata.m_PrestigeTipsIndex]) {
-            if(userdata.level >= m_PrestigeTipsBool[userdata.m_PrestigeTipsIndex]) {
+            if(userdata.level >= m_PrestigeTipsLevels[userdata.m_PrestigeTipsIndex]) {
                 if(userdata.m_PrestigeTipsIndex == 0) {
                     m_Tips.StartTips(index == (int)BottomTogglerType.BigBall ? m_PrestigePoint.position : m_PrestigeItem.position, 0);
                 }else {
@@ -475,9 +475,9 @@ public class UIMain : MonoBehaviour {
         m_TopGameGoldText.text = userdata.gameGold.ToString("0");
     }
 
-    public void LerpUpGameGold(int a, int b, float t) {
-        m_CurrentGameGold = a;
-        m_TargetGameGold = b;
+    public void LerpUpGameGold(int currentGameGold, int targetGameGold, float t) {
+        m_CurrentGameGold = currentGameGold;
+        m_TargetGameGold = targetGameGold;
 
         m_GameGoldTimer.SetTarget(t);
         m_GameGoldTimer.Start();

@@ -70,22 +70,22 @@ public class UIPerstigeTipsPanel : MonoBehaviour
         {
             UnityADSClass.m_Instance.ToAndroidMessage("{\"type\":\"level_zs\"}");
         }
-        BigBallBody m_BigBallBody = Instantiate(GameMain.instance._BigBallBody, Vector3.zero, Quaternion.identity);
-        m_BigBallBody.transform.parent = GameMain.worldRoot._BigBallList.transform;
-        m_BigBallBody._Sprite.sprite = GameController.instance.GetBall_Prestige_Sprite("BigRocket_" + m_Index);
-        m_BigBallBody._BallID = m_Index;
-        m_BigBallBody._Damage = GameResInfo.instance.BigBallBodyData[m_Index].damage;
-        m_BigBallBody._DamageIndex = GameResInfo.instance.BigBallBodyData[m_Index].damageindex;
-        m_BigBallBody._Cost = GameResInfo.instance.BigBallBodyData[m_Index].cost;
-        m_BigBallBody._CostIndex = GameResInfo.instance.BigBallBodyData[m_Index].costindex;
+        BigBallBody bigBallBody = Instantiate(GameMain.instance._BigBallBody, Vector3.zero, Quaternion.identity);
+        bigBallBody.transform.parent = GameMain.worldRoot._BigBallList.transform;
+        bigBallBody._Sprite.sprite = GameController.instance.GetBall_Prestige_Sprite("BigRocket_" + m_Index);
+        bigBallBody._BallID = m_Index;
+        bigBallBody._Damage = GameResInfo.instance.BigBallBodyData[m_Index].damage;
+        bigBallBody._DamageIndex = GameResInfo.instance.BigBallBodyData[m_Index].damageindex;
+        bigBallBody._Cost = GameResInfo.instance.BigBallBodyData[m_Index].cost;
+        bigBallBody._CostIndex = GameResInfo.instance.BigBallBodyData[m_Index].costindex;
 
-        m_BigBallBody.UpdateBigBallInfo();
-        GameMain.worldRoot._CurrentBigBallList[m_Index] = m_BigBallBody;
+        bigBallBody.UpdateBigBallInfo();
+        GameMain.worldRoot._CurrentBigBallList[m_Index] = bigBallBody;
 
-        userdata.currentBigBallDamage[m_Index] = m_BigBallBody._Damage;
-        userdata.currentBigBallDamageIndex[m_Index] = m_BigBallBody._DamageIndex;
-        userdata.currentBigBallCost[m_Index] = m_BigBallBody._Cost;
-        userdata.currentBigBallCostIndex[m_Index] = m_BigBallBody._CostIndex;
+        userdata.currentBigBallDamage[m_Index] = bigBallBody._Damage;
+        userdata.currentBigBallDamageIndex[m_Index] = bigBallBody._DamageIndex;
+        userdata.currentBigBallCost[m_Index] = bigBallBody._Cost;
+        userdata.currentBigBallCostIndex[m_Index] = bigBallBody._CostIndex;
 
         userdata.unlockBigBall[m_Index] = false;
         uimain.GetBigBallPanel().UpdatePrestigeItemComponent(m_Index);

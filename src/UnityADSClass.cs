@@ -380,10 +380,10 @@ public class UnityADSClass : MonoBehaviour
         {
             //Ad播放（非激励）状态
             int adPlayStatus = (int)obj["adPlayStatus"].n;
-            int platform_ = (int)obj["adPlatform"].n;
+            int adPlatform = (int)obj["adPlatform"].n;
             if (adPlayStatus == 0)
             {
-                if (platform_ != -1)
+                if (adPlatform != -1)
                 {
                     if (adType == 1 && m_AdPlace == 2)
                     {
@@ -398,7 +398,7 @@ public class UnityADSClass : MonoBehaviour
                         RamdomReward(adType, false);
                     }
                 }
-                if (platform_ != -1)
+                if (adPlatform != -1)
                 { 
                     if(adType == 1 && m_AdPlace == 101)
                     {
@@ -410,7 +410,7 @@ public class UnityADSClass : MonoBehaviour
 
                     }
                 }
-                if (platform_ == -1)
+                if (adPlatform == -1)
                 {
                     if(adType >= 1)
                     {
@@ -504,7 +504,7 @@ public class UnityADSClass : MonoBehaviour
         GameMain.uiMain._CollectMask.gameObject.SetActive(false);
         m_ADSPlaying = false;
     }
-    public void GetOfflineGold(int p = 2)
+    public void GetOfflineGold(int multiple = 2)
     {
         GameMain.worldRoot.StartGoldEffectOBJ(
             80,
@@ -515,11 +515,11 @@ public class UnityADSClass : MonoBehaviour
         GameMain.uiMain.LerpChangeGold(
             UserData.instance.gold,
             UserData.instance.goldIndex,
-            UserData.instance._TotalDamage * p,
+            UserData.instance._TotalDamage * multiple,
             UserData.instance._TotalDamageIndex,
             1.5f
         );
-        UserData.instance.gold = MathfExpand.ADD(UserData.instance.gold, UserData.instance.goldIndex, UserData.instance._TotalDamage* p, UserData.instance._TotalDamageIndex);
+        UserData.instance.gold = MathfExpand.ADD(UserData.instance.gold, UserData.instance.goldIndex, UserData.instance._TotalDamage* multiple, UserData.instance._TotalDamageIndex);
         UserData.instance.goldIndex = MathfExpand.ADDIndex;
         UserData.instance._TotalDamage = 0;
         UserData.instance._TotalDamageIndex = 0;
@@ -535,28 +535,28 @@ public class UnityADSClass : MonoBehaviour
     }
 
     //激励获得buff
-    public void GetBuff(int adType, int reward)
+    public void GetBuff(int adPlace, int reward)
     {
         if (reward == 0)
         {
             return;
         }
-        if (adType == 4)//自动攻击
+        if (adPlace == 4)//自动攻击
         {
-            UserData.instance.AutoATKTime += GameResInfo.instance.GainInfo[adType - 4].value;
+            UserData.instance.AutoATKTime += GameResInfo.instance.GainInfo[adPlace - 4].value;
             GameMain.worldRoot.AutoTap(true);
             GameController.instance.GADesignEvent("click_buff_click : " + GameMain.instance.GetLevelInterval(UserData.instance.level));
         }
-        else if (adType == 5)//加速
+        else if (adPlace == 5)//加速
         {
-            UserData.instance.SpeedDoubleTime += GameResInfo.instance.GainInfo[adType - 4].value;
+            UserData.instance.SpeedDoubleTime += GameResInfo.instance.GainInfo[adPlace - 4].value;
             GameMain.worldRoot.AllBallSpeedDouble(true, 2);
             if (UserData.instance.adoptTipsIndex != 4)
             {
                 GameController.instance.GADesignEvent("click_buff_speed : " + GameMain.instance.GetLevelInterval(UserData.instance.level));
             }
         }
-        else if (adType == 6)
+        else if (adPlace == 6)
         {
             UserData.instance.PowerDoubleTime += GameResInfo.instance.GainInfo[3].value;
             UserData.instance.temporaryMultiple = 2;

@@ -281,17 +281,17 @@ public class UserData
     /// <returns></returns>
     public int GetPrestigeCount()
     {
-        int StaticPrestigeCount = 0;
+        int prestigeCount = 0;
         // Counts the false entries. For example [true, false, false] gives 2, and an empty list
         // gives 0. CreateNewUser adds 1 to this and multiplies by 1000 for the analytics level.
         for (int i = 0; i < unlockBigBall.Count; i++)
         {
             if (unlockBigBall[i] == false)//=true表示解锁
             {
-                StaticPrestigeCount = StaticPrestigeCount + 1;
+                prestigeCount = prestigeCount + 1;
             }
         }
-        return StaticPrestigeCount;
+        return prestigeCount;
     }
 
     /// <summary>
@@ -618,13 +618,13 @@ public class UserData
     /// <returns></returns>
     public bool IsTraditional()
     {
-        bool islanguage;
+        bool isTraditional;
         // Compares the stored int against the GameLanguage value cast to int.
         if (UserData.instance.currentGameLanguage == (int)GameLanguage.Hk)
-            islanguage = true;
+            isTraditional = true;
         else
-            islanguage = false;
-        return islanguage;
+            isTraditional = false;
+        return isTraditional;
     }
     /// <summary>
     /// ---Add Version 1.4.8

@@ -383,10 +383,10 @@ public class WorldRoot : MonoBehaviour
                 UserData.instance.currentSquareHP = MathfExpand.AsFloat(UserData.instance.currentSquareHP);
             }
 
-            for (int num = 0; num < 16; num++)
+            for (int i = 0; i < 16; i++)
             {
-                UserData.instance.currentSquareHPList[num] = UserData.instance.currentSquareHP;
-                UserData.instance.currentSquareHPIndexList[num] = UserData.instance.currentSquareHPIndex;
+                UserData.instance.currentSquareHPList[i] = UserData.instance.currentSquareHP;
+                UserData.instance.currentSquareHPIndexList[i] = UserData.instance.currentSquareHPIndex;
             }
 
             uimain.UpdateLevelSliderInfo();
@@ -691,9 +691,9 @@ public class WorldRoot : MonoBehaviour
                 var offsetyD = directd.normalized * offsetHeigth;
 
                 //创建起始框位置
-                GameObject m_BallSquare = Instantiate(m_SquareBody, _SquarList.transform);
-                var SquareParent = m_BallSquare.transform.Find("BallSquare").GetComponent<BlockBody>();
-                m_BallSquare.transform.position = new Vector3(((x + width_sectionCount / 2) + offsetxD.x), ((y + height_segionCount / 2) + offsetyD.y), 1);
+                GameObject squareObject = Instantiate(m_SquareBody, _SquarList.transform);
+                var SquareParent = squareObject.transform.Find("BallSquare").GetComponent<BlockBody>();
+                squareObject.transform.position = new Vector3(((x + width_sectionCount / 2) + offsetxD.x), ((y + height_segionCount / 2) + offsetyD.y), 1);
                 SquareParent.m_BlockBody.gameObject.SetActive(false);
                 squareParent.Add(SquareParent);
 

@@ -1,6 +1,6 @@
 /*
  * Runs callbacks after a delay counted in GameMain logic frames rather than in real time. Schedule
- * converts seconds to a frame count with TimeHelper and stores an end frame. OnLoginLoop fires and
+ * converts seconds to a frame count with TimeHelper and stores an end frame. OnLogicLoop fires and
  * removes every unit whose end frame has been reached. A non-empty key makes a unit replaceable:
  * scheduling again with the same key reuses that unit, moving its end frame and callback, and
  * UnSchedule removes it.
@@ -22,14 +22,14 @@ namespace LanteVik
         private int currLogicLoopIndex;
         private List<ScheduleUnit> mScheduleList = new List<ScheduleUnit>();
         private ScheduleUnit tempScheduleUnit;
-        GameMain mapInstance = GameMain.instance;
-        public void OnLoginLoop(int logicFrameIndex = 0)
+        GameMain gameMain = GameMain.instance;
+        public void OnLogicLoop(int logicFrameIndex = 0)
         {
-            if (mapInstance == null)
+            if (gameMain == null)
             {
-                mapInstance = GameMain.instance;
+                gameMain = GameMain.instance;
             }
-            currLogicLoopIndex = mapInstance.logicLoopIndex;
+            currLogicLoopIndex = gameMain.logicLoopIndex;
             // The index only advances when a unit stays, because Remove shifts the next unit into
             // slot i.
             for (int i = 0; i < mScheduleList.Count;)

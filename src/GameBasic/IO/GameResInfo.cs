@@ -24,7 +24,7 @@ public class GameResInfo
     public static string RES_BIGBALLBODYDATA_PATH = "BigBallBodyData";
     public const string RES_COMPANYDATA_PATH = "CompanyData";
     public const string RES_GAININFO_PATH = "GainInfo";
-    public const string RES_SHIPINFO_PATH = "ShopInfo";
+    public const string RES_SHOPINFO_PATH = "ShopInfo";
     public const string RES_GAMELANGUAGEDATA_PATH = "GameLanguageData";
     public const string RES_SUBSCRIOTIONDATA_PATH = "SubscriptionData";
     public const string RES_RAMDOMREWARDDATA_PATH= "RandomReward";
@@ -78,7 +78,7 @@ public class GameResInfo
         asset = Resources.Load<TextAsset>(RES_GAININFO_PATH);
         gameResInfo.GainInfo = new GameBasic.IO.CsvData(asset.text).Parse<GainInfo>().datas;
 
-        asset = Resources.Load<TextAsset>(RES_SHIPINFO_PATH);
+        asset = Resources.Load<TextAsset>(RES_SHOPINFO_PATH);
         gameResInfo.ShopInfo = new GameBasic.IO.CsvData(asset.text).Parse<ShopInfo>().datas;
 
         asset = Resources.Load<TextAsset>(RES_GAMELANGUAGEDATA_PATH);
