@@ -136,7 +136,7 @@ public class BlockParent : MonoBehaviour
             m_IsPlay = false;
             // Parks the counter with a zero target once the animation has finished, the same reset
             // used by CheckDie.
-            SetTimerTarget(00f);
+            SetTimerTarget(0f);
         }
 
 

@@ -54,7 +54,7 @@ public class GameController : MonoBehaviour
             //初始化资源库
             GameResInfo.Init();
 
-            new UnityEngine.GameObject("GameMain", new System.Type[] { typeof(GameMain) });
+            new GameObject("GameMain", typeof(GameMain));
         }
         Application.targetFrameRate = 60;
 

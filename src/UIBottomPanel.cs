@@ -142,7 +142,7 @@ public class UIBottomPanel : MonoBehaviour {
     }
     #endregion
 
-    #region MonoBehaviou...
+    #region MonoBehaviour
     private void Awake() {
         if ( _ScrollRect == null ) {
             _ScrollRect = transform.Find( "Scroll View" ).GetComponent<ScrollRect>();

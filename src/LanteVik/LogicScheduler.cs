@@ -76,7 +76,7 @@ namespace LanteVik
             }
             if (unit == null)
             {
-                unit = (new ScheduleUnit());
+                unit = new ScheduleUnit();
                 mScheduleList.Add(unit);
             }
             // The delay counts from the current logic loop index; for example, index 100 with a
