@@ -1,4 +1,4 @@
-// A player process that a test talks to command by command, for jobs whose next step depends on
+// A player process that a test talks to command by command, for tests whose next step depends on
 // what the game shows (blocks stand at random places).
 using System;
 using System.Collections.Generic;

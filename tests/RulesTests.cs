@@ -1,4 +1,4 @@
-// Rules the jobs rest on, through the game's own code in this process.
+// Rules the game rests on, through the game's own code in this process.
 using GameBasic.IO;
 using Xunit;
 
